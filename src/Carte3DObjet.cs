@@ -304,7 +304,7 @@ public class Carte3DObjet : MonoBehaviour
 
     public void AppliquerJeuCartes(bool alternatif)
     {
-        AppliquerJeuCartes(alternatif ? TypeJeuCartes.Alternatif : TypeJeuCartes.Original);
+        AppliquerJeuCartes(alternatif ? TypeJeuCartes.Alternatif : TypeJeuCartes.Origine);
     }
 
     public void AppliquerJeuCartes(TypeJeuCartes choix)

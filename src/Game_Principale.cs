@@ -101,7 +101,7 @@ public class Game_Principale : MonoBehaviour
     /// exit instead of moving the state forward.
     /// </summary>
     private bool PartieArretee
-        => Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie
+        => Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop
         || Gm.GetGameState() == ClassGameState.PhaseType.Phase_Erreur;
 
     public virtual void update()
@@ -712,13 +712,13 @@ public class Game_Principale : MonoBehaviour
             {
 
                 Belote.AvanceJoueurRecevantLaDonne();
-                if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+                if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
                 if (Belote.jeu_Preneur == 0)
                 {
                     // This shows whose bidding turn it is, and is reset to 0 once bidding is over.
                     JoueurPriseSolo = Belote.jeu_JoueurRecevantLaDonne;
                     yield return new WaitForSeconds(2); // IA
-                    if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+                    if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
                     // test si joueur 1 pour ouvrir fenetre de choix sinon choix de l'IA
                     if (Belote.jeu_JoueurRecevantLaDonne == 1 && Belote.Jeu_PartieType == Belote.PartieType.Gt_Normal) yield return StartCoroutine(nameof(GameProposePriseJoueur1), tour);
 
@@ -751,7 +751,7 @@ public class Game_Principale : MonoBehaviour
         // Tout le monde a passé => donne la main au joueur suivant et relance les distributions
         JoueurPriseSolo = 0;
         yield return new WaitForSeconds(2);
-        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
         if (Belote.jeu_Preneur == 0)
         {
             print("Personne n'a pris apres deux tours");
@@ -759,7 +759,7 @@ public class Game_Principale : MonoBehaviour
             // A deal nobody took does not count, so the deal number is lowered before the redeal
             // raises it again.
             Belote.jeu_MeneNum--;
-            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
             Gm.SetGameState(ClassGameState.PhaseType.Phase_NouvelleMene);
         }
 
@@ -838,14 +838,14 @@ public class Game_Principale : MonoBehaviour
 
     public virtual void GameOrdonne8cartesJ1()
     {
-        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) return;
+        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) return;
         Belote.Main_OrdonneJeu();
         // réaffiche la main ordonnées après 3 cartes sur chevalet pour le joueur 1
         GameAfficheCartesJ1();
     }
     public virtual void GameOrdonne5cartesJ1()
     {
-        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) return;
+        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) return;
         Belote.Main_OrdonneJeu();
         // réaffiche la main ordonnée pour le joueur 1
         GameAfficheCartesJ1();
@@ -855,7 +855,7 @@ public class Game_Principale : MonoBehaviour
     {
         Debug.Log("Place les 5 cartes :" + Belote.Joueur_Main1);
 
-        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) return;
+        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) return;
         GameAfficheCartesJ1();
         Gm.SetGameState(ClassGameState.PhaseType.Phase_ChoisiQuiPrend);
     }
@@ -865,7 +865,7 @@ public class Game_Principale : MonoBehaviour
         // Rack positions 6 to 8 receive hand entries 5 to 7, the three cards of the second deal.
         for (int compteur1 = 6; compteur1 < 9; compteur1++)
         {
-            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
             GameGetCarteobject((int)Belote.Joueur_Main1[compteur1 - 1]).SendMessage("PlaceCarteSurChevalet", compteur1);
         }
         yield return new WaitForSeconds(2.1f);
@@ -920,7 +920,7 @@ public class Game_Principale : MonoBehaviour
         Belote.AvanceJoueurRecevantLaDonne(); // le joueur le plus à gauche du donneur reçoit les premiers cartes
         for (int compteur1 = 1; compteur1 < 21; compteur1++)
         {
-            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
             // Cards go out in packets. Once a player has received NbMax cards, the deal moves to
             // the next player and the count starts again at 1 for the card being dealt now.
             if (++Nb > NbMax) // max 3 cartes de chaque joueurs  par distribution
@@ -944,7 +944,7 @@ public class Game_Principale : MonoBehaviour
 
         yield return new WaitForSeconds(2);
         GameOrdonne5cartesJ1();
-        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
         // After the 20 cards of the first deal, jeu_Pile[12] is the next card down. It is turned
         // face up as the proposed trump, and the card below it, jeu_Pile[11], is used as the
         // reference to place it.
@@ -977,7 +977,7 @@ public class Game_Principale : MonoBehaviour
         // brings every hand to 8.
         for (int compteur1 = 22; compteur1 < 33; compteur1++)
         {
-            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+            if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
             Nb++;
             // NbMax is checked again before each card, so the limit follows whoever is receiving
             // at the moment: 2 for the taker, 3 for the others.
@@ -997,7 +997,7 @@ public class Game_Principale : MonoBehaviour
         } // prêt une main pour 8 cartes par personne
 
         yield return new WaitForSeconds(1);
-        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_PasDePartie) yield break;
+        if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
         // définition du premier joueur en cours après choix de l'atout pendant la partie , démarre le joueur le plus à gauche du donneur et ainsi de suite
         Belote.jeu_JoueurEnCours = Belote.jeu_JoueurRecevantLaDonne;
         Gm.SetGameState(ClassGameState.PhaseType.Phase_PlaceLescartesJoueur_1ApresChoixAtout);

@@ -15,9 +15,9 @@ public static class JeuCartes
         {
             // Origine is returned when no preference has been saved yet.
             int choix = PlayerPrefs.GetInt(ClePreference, (int)TypeJeuCartes.Origine);
-            // Any stored number other than Petite or an available Alternatif falls back to
+            // Any stored number other than Vintage or an available Alternatif falls back to
             // Origine, so an out-of-range saved value cannot reach the card objects.
-            if (choix == (int)TypeJeuCartes.Petite || (choix == (int)TypeJeuCartes.Alternatif && PetitesDisponibles))
+            if (choix == (int)TypeJeuCartes.Vintage || (choix == (int)TypeJeuCartes.Alternatif && PetitesDisponibles))
                 return (TypeJeuCartes)choix;
             return TypeJeuCartes.Origine;
         }
@@ -31,7 +31,7 @@ public static class JeuCartes
     /// <summary>Sélectionne le jeu de cartes et rafraîchit immédiatement toutes les cartes existantes, même inactives.</summary>
     public static void Selectionner(TypeJeuCartes choix)
     {
-        if (choix != TypeJeuCartes.Origine && choix != TypeJeuCartes.Alternatif && choix != TypeJeuCartes.Petite)
+        if (choix != TypeJeuCartes.Origine && choix != TypeJeuCartes.Alternatif && choix != TypeJeuCartes.Vintage)
             throw new System.ArgumentOutOfRangeException("choix");
         // This mirrors the getter, so the value stored is always one that Choix will return
         // unchanged.

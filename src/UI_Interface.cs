@@ -134,7 +134,7 @@ public class UI_Interface : MonoBehaviour {
         ClassGameState.PhaseType phase = Game_Principale.Gm.GetGameState();
         string scoreGlobal = $"Score   Nous {Belote.jeu_PtsGlobalNous}   ·   Eux {Belote.jeu_PtsGlobalEux}";
         // Trump 0 is passed during the deal or a round result so no trump is displayed then.
-        UI_StyleBelote.AfficherAtout(atoutSolo, TextInfo, choixAtoutSolo, jeuSolo.ResultatMancheSolo || phase == ClassGameState.PhaseType.Phase_AffDistribue ? 0 : Belote.jeu_CoulAtout);
+        UI_StyleBelote.AfficherAtout(atoutSolo, TextInfo, choixAtoutSolo, jeuSolo.ResultatMancheSolo || phase == ClassGameState.PhaseType.Phase_Distribue_5 ? 0 : Belote.jeu_CoulAtout);
         if (jeuSolo.ResultatMancheSolo) {
             TextInfo.text = UI_StyleBelote.ScoreManche(Belote.jeu_MeneNum,
                 Belote.jeu_MenePointsNous, Belote.jeu_MenePointsEux,
@@ -149,7 +149,7 @@ public class UI_Interface : MonoBehaviour {
             ? "12 manches" : Belote.LibellePoints(Belote.jeu_PointsPourGagnerPartie);
         TextInfo.text = Belote.jeu_CoulAtout > 0
             ? "Preneur  " + Belote.PreneurStr() + "\nAtout  " + Belote.CoulStr(Belote.jeu_CoulAtout) + "\n" + objectif + "\n" + scoreGlobal
-            : phase == ClassGameState.PhaseType.Phase_AffDistribue
+            : phase == ClassGameState.PhaseType.Phase_Distribue_5
               ? "En attente de preneur"
             : objectif + "\n" + scoreGlobal;
         // A stored message overrides every phase prompt until another message replaces it.

@@ -11,6 +11,10 @@ internal sealed class UI_StyleBelote : MonoBehaviour
     internal const int TailleTexte = 22;
     internal const float DureeResultat = 1.45f;
     private static readonly Vector2 DimensionsBouton = new Vector2(210f, 70f);
+    // Part of the panel's rectangle that UI_PositionPrise keeps clear of the turned card.
+    internal static readonly Vector2 TailleFenetre = Vector2.one;
+
+    internal static float RetranchementRetournee(bool premierTour) => 1f;
 
     internal static void Dimensionner(Transform fenetre, float largeur, float hauteur)
     {

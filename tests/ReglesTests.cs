@@ -1,0 +1,7 @@
+using Xunit;
+
+public class ReglesTests
+{
+    [Fact]
+    public void Compile() { Assert.True(true); }
+}
