@@ -122,7 +122,7 @@ public class UI_PublicationScore : MonoBehaviour
     /// <summary>Création de la requête d'envoi du score.</summary>
     public static UnityWebRequest CreerRequete(Dictionary<string, string> champs)
     {
-        UnityWebRequest requête = UnityWebRequest.Post("https://www.scores-belote.example/ajoutScore.php", champs);
+        UnityWebRequest requête = UnityWebRequest.Post(ResultatScoreEnLigne.Endpoint, champs);
         // Redirects are refused so the form data is posted only to this address; 20 seconds bounds
         // the time the dialog stays locked.
         requête.timeout = 20; requête.redirectLimit = 0; return requête;
