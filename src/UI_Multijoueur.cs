@@ -12,6 +12,26 @@ internal sealed class UI_Multijoueur : MonoBehaviour
         public int siege;
         public Partie partie;
         public Prive prive;
+        public string motif;
+        public Table[] tables;
+        public Table table;
+    }
+
+    [System.Serializable]
+    internal sealed class Table
+    {
+        public int id, hote;
+        public bool enCours;
+        public int vitesse, sens, partenaire, adversaires;
+        public Joueur[] joueurs;
+    }
+
+    [System.Serializable]
+    internal sealed class Joueur
+    {
+        public int siege;
+        public string nom;
+        public bool licence, bot;
     }
 
     [System.Serializable]
@@ -22,6 +42,24 @@ internal sealed class UI_Multijoueur : MonoBehaviour
         public string phase;
         public int[] pli;
         public Evenement[] evenements;
+        public int preneur, joueur, litige;
+        public int[] scores, points, plis, attente;
+        public Manche[] manches;
+        public DernierPli dernier;
+    }
+
+    [System.Serializable]
+    internal sealed class Manche
+    {
+        public int donne, preneur, atout, belote;
+        public int[] points, plis, resultat;
+    }
+
+    [System.Serializable]
+    internal sealed class DernierPli
+    {
+        public int donne, numero, premier, gagnant, atout;
+        public int[] cartes;
     }
 
     [System.Serializable]
@@ -35,7 +73,7 @@ internal sealed class UI_Multijoueur : MonoBehaviour
     [System.Serializable]
     internal sealed class Prive
     {
-        public int[] main;
+        public int[] main, jouables;
     }
 
     internal bool EstOuvert { get; private set; }

@@ -403,21 +403,20 @@ namespace UnityEngine
 
     static class Reflexion
     {
-        static readonly Dictionary<(Type, string, bool), MethodInfo> cache = new Dictionary<(Type, string, bool), MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
         const BindingFlags Drapeaux = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // A method of that name with no parameter, or with one parameter that takes the value.
+        // With a value, a method of that name with one parameter that takes it, else one without parameter (the
+        // value is dropped); without a value, a method without parameter.
         internal static MethodInfo Methode(Type type, string nom, object valeur)
         {
-            Type tv = valeur?.GetType();
             MethodInfo sans = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(Drapeaux))
                 {
                     if (m.Name != nom) continue;
                     ParameterInfo[] p = m.GetParameters();
-                    if (p.Length == 1 && valeur != null && p[0].ParameterType.IsAssignableFrom(tv)) return m;
-                    if (p.Length == 1 && valeur == null && !p[0].ParameterType.IsValueType) return m;
+                    if (p.Length == 1 && valeur != null && p[0].ParameterType.IsInstanceOfType(valeur)) return m;
                     if (p.Length == 0 && sans == null) sans = m;
                 }
             return sans;
@@ -426,7 +425,7 @@ namespace UnityEngine
         // Unity's messages: a parameterless method of that name, public or not.
         internal static MethodInfo Message(Type type, string nom)
         {
-            var cle = (type, nom, false);
+            var cle = (type, nom);
             if (cache.TryGetValue(cle, out MethodInfo m)) return m;
             m = null;
             for (Type t = type; t != null && m == null && t != typeof(MonoBehaviour); t = t.BaseType)
