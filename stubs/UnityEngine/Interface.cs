@@ -310,7 +310,12 @@ namespace UnityEngine.UI
         public string text
         {
             get => contenu;
-            set { contenu = value ?? ""; if (textComponent != null) textComponent.text = contenu; }
+            set
+            {
+                contenu = value ?? "";
+                if (textComponent != null) textComponent.text = contenu;
+                if (placeholder != null) placeholder.enabled = contenu.Length == 0;
+            }
         }
     }
 

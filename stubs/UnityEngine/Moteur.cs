@@ -153,6 +153,10 @@ namespace UnityEngine
 
         public static Material Materiau(string nom) => new Material(nom);
 
+        // A blank sprite of that size, as an imported texture would give.
+        public static Sprite Vignette(string nom, int largeur, int hauteur)
+            => new Sprite { nom = nom, tex = new Texture2D(largeur, hauteur, TextureFormat.RGB24, false), zone = new Rect(0f, 0f, largeur, hauteur) };
+
         public static List<GameObject> Racines() => ObjetsDeScene().Where(go => go.t.parentT == null).ToList();
         public static List<Transform> Enfants(Transform t) => new List<Transform>(t.enfants);
 
