@@ -10,7 +10,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Réglages : [--preferences] FICHIER (par défaut ~/.3dbelote-preferences), --adresse ORIGINE=ADRESSE (répétable ;
-/// par défaut les origines https du code vers http://127.0.0.1:8765), --depot DOSSIER (celui qui contient Assets/).
+/// par défaut les origines https du code vers http://127.0.0.1:8765), --serveur ADRESSE (le serveur du jeu en ligne ;
+/// par défaut ws://127.0.0.1:8765/belote), --depot DOSSIER (celui qui contient Assets/).
 /// La fin de l'entrée ne quitte pas : la partie continue jusqu'à « quitter » ou Application.Quit.
 /// </summary>
 public static class Program
@@ -23,6 +24,7 @@ public static class Program
         string depot = Depot(Directory.GetCurrentDirectory()) ?? Depot(AppContext.BaseDirectory) ?? ".";
         Dictionary<string, string> adresses = new Dictionary<string, string>();
         foreach (string origine in Origines) adresses[origine] = "http://127.0.0.1:8765";
+        string serveur = "ws://127.0.0.1:8765/belote";
         for (int i = 0; i < arguments.Length; i++)
         {
             string nom = arguments[i];
@@ -30,12 +32,14 @@ public static class Program
             string valeur = ++i < arguments.Length ? arguments[i] : "";
             if (nom == "--preferences") preferences = valeur;
             else if (nom == "--depot") depot = valeur;
+            else if (nom == "--serveur") serveur = valeur;
             else if (nom == "--adresse" && valeur.Contains('=')) adresses[valeur.Split('=', 2)[0].TrimEnd('/')] = valeur.Split('=', 2)[1];
-            else { Console.Error.WriteLine("Réglage inconnu : " + nom + " (--preferences FICHIER, --adresse ORIGINE=ADRESSE, --depot DOSSIER)"); return; }
+            else { Console.Error.WriteLine("Réglage inconnu : " + nom + " (--preferences FICHIER, --adresse ORIGINE=ADRESSE, --serveur ADRESSE, --depot DOSSIER)"); return; }
         }
         Console.OutputEncoding = Encoding.UTF8;
         Scene.Construire(Path.GetFullPath(depot), preferences);
         foreach (var paire in adresses) Moteur.Adresses[paire.Key] = paire.Value;
+        PlayerPrefs.SetString(UI_Multijoueur.CleServeur, serveur);
         Moteur.TempsReel = true;
 
         ConcurrentQueue<string> file = new ConcurrentQueue<string>();
@@ -132,7 +136,15 @@ public static class Program
                 ecran.Append('\n');
             }
         ecran.Append("Main J1 :");
-        foreach (int carte in Belote.Joueur_Main1) ecran.Append(' ').Append(carte).Append('=').Append(Belote.CarteStr(carte)).Append(';');
+        // En ligne, la main est faite des cartes de la copie du paquet que le pointeur peut prendre.
+        List<int> main = Belote.Joueur_Main1;
+        if (GameObject.Find("PaquetMultijoueur") != null)
+        {
+            main = new List<int>();
+            for (int n = 1; n <= 32; n++)
+                if (GameObject.Find("PaquetMultijoueur/Pivot" + n + "/Carte" + n)?.GetComponent<Collider>().enabled == true) main.Add(n);
+        }
+        foreach (int carte in main) ecran.Append(' ').Append(carte).Append('=').Append(Belote.CarteStr(carte)).Append(';');
         ecran.Append("\nTable :");
         for (int j = 1; j <= 4; j++)
             if (Belote.jeu_Plis_Encours[j - 1] != 0)

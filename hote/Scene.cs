@@ -262,10 +262,10 @@ public static class Scene
         return objet == null ? null : objet.GetComponent<T>();
     }
 
-    /// <summary>La carte n (1 à 32) du paquet en jeu.</summary>
+    /// <summary>La carte n (1 à 32) du paquet en jeu ; en ligne, celle de la copie que RenduMultijoueur anime.</summary>
     public static Carte3DObjet Carte(int n)
     {
-        GameObject carte = Jeu.GameGetCarteobject(n);
+        GameObject carte = GameObject.Find("PaquetMultijoueur/Pivot" + n + "/Carte" + n) ?? Jeu.GameGetCarteobject(n);
         return carte == null ? null : carte.GetComponent<Carte3DObjet>();
     }
 }

@@ -187,7 +187,7 @@ public class UI_PanelOptions : MonoBehaviour
             "L’hôte choisit la vitesse et le sens avant le début de la partie.";
     }
     void AfficherVitesse(int vitesse, bool afficher = true)
-    { transform.Find("GroupVitesse").gameObject.SetActive(afficher); Case("GroupVitesse/ToggleVitesse" + Mathf.Clamp(vitesse,1,3)).SetIsOnWithoutNotify(true); }
+    { transform.Find("GroupVitesse").gameObject.SetActive(afficher); for(int i=1;i<=3;i++) Case("GroupVitesse/ToggleVitesse" + i).SetIsOnWithoutNotify(i==Mathf.Clamp(vitesse,1,3)); }
         #region  SetPreference
             public virtual void PanelOptions_ToggleScoreOn()
             {
