@@ -7,14 +7,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { UpperLeft, MiddleLeft = 3, MiddleCenter, MiddleRight }
+    public enum FontStyle { Normal }
     public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
+    public enum VerticalWrapMode { Truncate }
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
+        public enum Axis { Horizontal }
 
         internal Vector2 ancreMin = new Vector2(.5f, .5f), ancreMax = new Vector2(.5f, .5f), pivotR = new Vector2(.5f, .5f);
         internal Vector2 positionAncree, taille = new Vector2(100f, 100f);
@@ -203,7 +203,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Sliced }
         public Sprite sprite;
         public Type type;
         public bool preserveAspect;
@@ -217,9 +217,9 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None }
         public bool interactable = true;
-        public Transition transition = Transition.ColorTint;
+        public Transition transition;
         public Graphic targetGraphic;
         public ColorBlock colors = new ColorBlock
         {
@@ -332,7 +332,7 @@ namespace UnityEngine.UI
 
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public enum AspectMode { FitInParent = 3 }
         public AspectMode aspectMode;
         public float aspectRatio = 1f;
     }

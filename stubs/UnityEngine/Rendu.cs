@@ -58,7 +58,7 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { Collide = 2 }
 
     public struct RaycastHit
     {
@@ -120,9 +120,9 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true, receiveShadows = true;
-        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        public Rendering.LightProbeUsage lightProbeUsage = Rendering.LightProbeUsage.BlendProbes;
-        public Rendering.ReflectionProbeUsage reflectionProbeUsage = Rendering.ReflectionProbeUsage.BlendProbes;
+        public Rendering.ShadowCastingMode shadowCastingMode;
+        public Rendering.LightProbeUsage lightProbeUsage;
+        public Rendering.ReflectionProbeUsage reflectionProbeUsage;
         Material[] materiaux = new Material[0];
         readonly Dictionary<int, MaterialPropertyBlock> blocs = new Dictionary<int, MaterialPropertyBlock>();
 
@@ -220,7 +220,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
@@ -295,7 +295,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour { }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {
@@ -311,9 +311,9 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-    public enum LightProbeUsage { Off, BlendProbes }
-    public enum ReflectionProbeUsage { Off, BlendProbes }
+    public enum ShadowCastingMode { Off }
+    public enum LightProbeUsage { Off }
+    public enum ReflectionProbeUsage { Off }
 }
 
 namespace UnityEngine.SceneManagement

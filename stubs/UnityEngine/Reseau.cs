@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         readonly MemoryStream contenu = new MemoryStream();
         public string text => Donnees == null ? null : Encoding.UTF8.GetString(Donnees);
@@ -19,7 +19,7 @@ namespace UnityEngine.Networking
         internal virtual void Recevoir(byte[] tampon, int n) => contenu.Write(tampon, 0, n);
         internal virtual void Terminer() { }
         internal virtual void Interrompre() { }
-        public virtual void Dispose() { }
+        internal virtual void Liberer() { }
     }
 
     public sealed class DownloadHandlerFile : DownloadHandler
@@ -49,7 +49,7 @@ namespace UnityEngine.Networking
             if (removeFileOnAbort && File.Exists(chemin)) File.Delete(chemin);
         }
 
-        public override void Dispose() { flux?.Dispose(); flux = null; }
+        internal override void Liberer() { flux?.Dispose(); flux = null; }
     }
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation { }
@@ -133,7 +133,7 @@ namespace UnityEngine.Networking
         public void Dispose()
         {
             Abort();
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
+            if (disposeDownloadHandlerOnDispose) downloadHandler?.Liberer();
         }
     }
 }
