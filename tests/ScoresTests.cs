@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Scores en ligne : l'onglet « Scores en ligne » de la fenêtre du score, la publication en fin de partie en 5000
+// points, et le site des scores de la doublure (stubs/Serveur), lancé pour chaque test par ServeurLocal.
+public class ScoresTests : IDisposable
+{
+    const string Site = "https://scores.example";
+    const string Ligne = "Panel-Score/ScoresEnLigne/";
+    static readonly HttpClient client = new HttpClient();
+
+    // Remet l'état statique que ces tests changent ; UI_FenetreAnimee retient d'une scène à l'autre les fenêtres ouvertes.
+    public void Dispose()
+    {
+        if (Scene.Canvas != null) { Scene.Canvas.GetComponent<UI_PublicationScore>().Abandonner(); Scene.Trouver<UI_PanelScore>("Panel-Score").HidePanel(); }
+        UI_PanelEnregistrement.registered = false;
+        Belote.jeu_PointsPourGagnerPartie = 1000; Belote.Jeu_PartieType = Belote.PartieType.Gt_Automatique;
+        Belote.jeu_PtsGlobalNous = Belote.jeu_PtsGlobalEux = 0;
+    }
+
+    static string Texte(string chemin) => Scene.Trouver<Text>(chemin).text;
+
+    // Les requêtes vont à un vrai serveur : le temps de l'attente, les images suivent le temps réel.
+    static bool Attendre(Func<bool> condition)
+    {
+        Moteur.TempsReel = true;
+        try { return Moteur.Jusqua(condition, 20f); }
+        finally { Moteur.TempsReel = false; }
+    }
+
+    static void OuvrirScoresEnLigne()
+    {
+        Program.Executer("clic MenuPrincipal/Button-Score");
+        Program.Executer("clic Panel-Score/OngletEnLigne");
+    }
+
+    // Derrière le contrôle de licence : la fin d'une partie normale en 5000 points, J2 et J4 en N2, posée directement.
+    static void FinDePartie5000(int nous, int eux)
+    {
+        UI_PanelEnregistrement.registered = true;
+        Belote.jeu_PointsPourGagnerPartie = 5000; Belote.Jeu_PartieType = Belote.PartieType.Gt_Normal;
+        Program.Executer("message SceneJeu DebutPartieScoresEnLigne");
+        IA.ConfigureJoueur(2, NiveauIA.Niveau2); IA.ConfigureJoueur(4, NiveauIA.Niveau2);
+        Belote.jeu_PtsGlobalNous = nous; Belote.jeu_PtsGlobalEux = eux;
+        ClassGameState.jeu_PhaseType = ClassGameState.PhaseType.Phase_PartieFinie;
+        Program.Executer("message SceneJeu FinPartieScoresEnLigne");
+    }
+
+    // Fichier de scores de départ, dans l'ordre de publication.
+    static string Scores(params (string nom, string date, int difference)[] scores)
+        => JsonSerializer.Serialize(scores.Select(s => new { s.nom, s.date, score = 5000, s.difference }));
+
+    static HttpResponseMessage Ajouter(ServeurLocal serveur, string formulaire) => client.PostAsync(serveur.Adresse + "/ajoutScore.php",
+        new StringContent(formulaire, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
+
+    static JsonElement Classement(ServeurLocal serveur)
+        => JsonDocument.Parse(client.GetStringAsync(serveur.Adresse + "/classementBelote.php").Result).RootElement;
+
+    [Fact]
+    public void OngletScoresEnLigne_MontreJourSemaineEtAnneeAvecLeursDates()
+    {
+        using ServeurLocal serveur = new ServeurLocal("2025-06-15", Scores(("Bob", "2025-06-10", 1500), ("Alice", "2025-06-15", 800)));
+        Outils.Construire();
+        Moteur.Adresses[Site] = serveur.Adresse;
+        OuvrirScoresEnLigne();
+
+        Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") != ""));
+        Assert.Equal("Jour (15/06) — Top 3", Texte(Ligne + "TitreJour"));
+        Assert.Equal("Semaine (09/06–15/06) — Top 3", Texte(Ligne + "TitreSemaine"));
+        Assert.Equal("Meilleur de 2025", Texte(Ligne + "TitreAnnee"));
+        Assert.Equal(new[] { "Alice +800", "Bob +1500", "Alice +800", "Bob +1500" },
+            new[] { 0, 3, 4, 6 }.Select(i => Texte(Ligne + "Pseudo" + i) + " " + Texte(Ligne + "Ecart" + i)));
+    }
+
+    [Fact]
+    public void Actualiser_RechargeLeClassement()
+    {
+        using ServeurLocal serveur = new ServeurLocal();
+        Outils.Construire();
+        Moteur.Adresses[Site] = serveur.Adresse;
+        OuvrirScoresEnLigne();
+        Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Aucun score"));
+
+        Ajouter(serveur, "nom=Alice&score=5200&difference=1200");
+        Program.Executer("clic Panel-Score/ActualiserClassement");
+
+        Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Alice"));
+    }
+
+    [Fact]
+    public void SiteArrete_LOngletDitLesScoresIndisponibles()
+    {
+        ServeurLocal serveur = new ServeurLocal();
+        serveur.Dispose();
+        Outils.Construire();
+        Moteur.Adresses[Site] = serveur.Adresse;
+        OuvrirScoresEnLigne();
+
+        Assert.True(Attendre(() => Texte(Ligne + "Statut").StartsWith("Scores temporairement indisponibles.")));
+    }
+
+    [Fact]
+    public void FinDePartie5000_OuvreLaPublicationAvecLeResultat()
+    {
+        Outils.Construire();
+        FinDePartie5000(5123, 3456);
+
+        Assert.True(Scene.Trouver<RectTransform>("Panel-Publication").gameObject.activeSelf);
+        Assert.Equal("Votre équipe (J1 et J3) : 5123 points\nIA N2 (J2 et J4) : 3456 points\nÉcart pour le classement : +1667",
+            Texte("Panel-Publication/TextBilan"));
+    }
+
+    [Fact]
+    public void Publier_SansPseudo_DemandeUnPseudo()
+    {
+        Outils.Construire();
+        FinDePartie5000(5123, 3456);
+
+        Program.Executer("clic Panel-Publication/Button-Publier");
+
+        Assert.Equal("Saisissez votre pseudo avant de publier.", Texte("Panel-Publication/TextMessage"));
+    }
+
+    [Fact]
+    public void Publier_AvecPseudo_PublieEtLeClassementMontreLeScore()
+    {
+        using ServeurLocal serveur = new ServeurLocal();
+        Outils.Construire();
+        Moteur.Adresses[Site] = serveur.Adresse;
+        // Classement déjà chargé avant la publication : la publication doit le faire relire.
+        OuvrirScoresEnLigne();
+        Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Aucun score"));
+        FinDePartie5000(5123, 3456);
+
+        Program.Executer("saisie Panel-Publication/InputField-Pseudo Zoé");
+        Program.Executer("clic Panel-Publication/Button-Publier");
+        Assert.True(Attendre(() => Texte("Panel-Publication/TextMessage") != "Publication en cours…"));
+        Assert.Equal("Score publié ! L'écart de +1667 points a été inscrit.", Texte("Panel-Publication/TextMessage"));
+        Program.Executer("clic Panel-Publication/Button-Fermer");
+        OuvrirScoresEnLigne();
+
+        Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Zoé"));
+        Assert.Equal("+1667", Texte(Ligne + "Ecart0"));
+    }
+
+    // Aujourd'hui dimanche 15 juin 2025 : la semaine va du lundi 9 au dimanche 15. F (dimanche 8) et H (31 décembre
+    // 2024) sont hors de la semaine et de l'année ; à égalité, J (publié avant C) passe devant.
+    [Fact]
+    public void Classement_LesMeilleursEcartsDuJourDeLaSemaineEtDeLAnnee()
+    {
+        using ServeurLocal serveur = new ServeurLocal("2025-06-15", Scores(("H", "2024-12-31", 9000), ("G", "2025-01-01", 3000),
+            ("F", "2025-06-08", 2000), ("E", "2025-06-09", 1200), ("J", "2025-06-12", 900),
+            ("A", "2025-06-15", 100), ("B", "2025-06-15", -50), ("C", "2025-06-15", 900), ("D", "2025-06-15", 500)));
+
+        JsonElement classement = Classement(serveur);
+
+        string Periode(string nom)
+        {
+            JsonElement p = classement.GetProperty(nom);
+            return p.GetProperty("debut") + ".." + p.GetProperty("fin")
+                + string.Concat(p.GetProperty("scores").EnumerateArray().Select(s => " " + s.GetProperty("nom") + s.GetProperty("difference")));
+        }
+        Assert.Equal("2025-06-15..2025-06-15 C900 D500 A100", Periode("jour"));
+        Assert.Equal("2025-06-09..2025-06-15 E1200 J900 C900", Periode("semaine"));
+        Assert.Equal("2025-01-01..2025-12-31 G3000", Periode("annee"));
+    }
+
+    [Fact]
+    public void AjoutScore_RefuseLesChampsMalformes()
+    {
+        using ServeurLocal serveur = new ServeurLocal();
+        string[] refuses = {
+            "score=5000&difference=100", "nom=%20&score=5000&difference=100", "nom=" + new string('x', 1025) + "&score=5000&difference=100",
+            "nom=A&nom=B&score=5000&difference=100", "nom=A&score=abc&difference=100", "nom=A&score=10000&difference=100",
+            "nom=A&score=-1&difference=-1", "nom=A&score=5000&score=5000&difference=100", "nom=A&score=5000",
+            "nom=A&score=5000&difference=5001", "nom=A&score=5000&difference=-10000", "nom=A&score=5000&difference=1.5" };
+
+        Assert.All(refuses, formulaire => Assert.Equal(HttpStatusCode.BadRequest, Ajouter(serveur, formulaire).StatusCode));
+        Assert.Equal(HttpStatusCode.BadRequest, client.PostAsync(serveur.Adresse + "/ajoutScore.php", new StringContent("{}")).Result.StatusCode);
+        Assert.Equal(0, Classement(serveur).GetProperty("annee").GetProperty("scores").GetArrayLength());
+        // Aux bornes, le score est accepté.
+        HttpResponseMessage accepte = Ajouter(serveur, "nom=" + new string('x', 1024) + "&score=9999&difference=-9999");
+        Assert.Equal("Ok score inscrit", accepte.Content.ReadAsStringAsync().Result);
+    }
+}
