@@ -299,7 +299,9 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
+        internal static Texture2D image;
+        internal static Vector2 pointChaud;
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { image = texture; pointChaud = hotspot; }
     }
 
     public class AsyncOperation
