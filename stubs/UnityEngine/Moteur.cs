@@ -157,9 +157,6 @@ namespace UnityEngine
         public static Sprite Vignette(string nom, int largeur, int hauteur)
             => new Sprite { nom = nom, tex = new Texture2D(largeur, hauteur, TextureFormat.RGB24, false), zone = new Rect(0f, 0f, largeur, hauteur) };
 
-        public static List<GameObject> Racines() => ObjetsDeScene().Where(go => go.t.parentT == null).ToList();
-        public static List<Transform> Enfants(Transform t) => new List<Transform>(t.enfants);
-
         // ---- what the stand-in's own classes call ----
 
         internal static IEnumerable<GameObject> ObjetsDeScene() => objets.Where(go => !go.detruit && !go.ressource).ToArray();
