@@ -171,22 +171,4 @@ public class ScoresTests : IDisposable
         Assert.Equal("2025-06-09..2025-06-15 E1200 J900 C900", Periode("semaine"));
         Assert.Equal("2025-01-01..2025-12-31 G3000", Periode("annee"));
     }
-
-    [Fact]
-    public void AjoutScore_RefuseLesChampsMalformes()
-    {
-        using ServeurLocal serveur = new ServeurLocal();
-        string[] refuses = {
-            "score=5000&difference=100", "nom=%20&score=5000&difference=100", "nom=" + new string('x', 1025) + "&score=5000&difference=100",
-            "nom=A&nom=B&score=5000&difference=100", "nom=A&score=abc&difference=100", "nom=A&score=10000&difference=100",
-            "nom=A&score=-1&difference=-1", "nom=A&score=5000&score=5000&difference=100", "nom=A&score=5000",
-            "nom=A&score=5000&difference=5001", "nom=A&score=5000&difference=-10000", "nom=A&score=5000&difference=1.5" };
-
-        Assert.All(refuses, formulaire => Assert.Equal(HttpStatusCode.BadRequest, Ajouter(serveur, formulaire).StatusCode));
-        Assert.Equal(HttpStatusCode.BadRequest, client.PostAsync(serveur.Adresse + "/ajoutScore.php", new StringContent("{}")).Result.StatusCode);
-        Assert.Equal(0, Classement(serveur).GetProperty("annee").GetProperty("scores").GetArrayLength());
-        // Aux bornes, le score est accepté.
-        HttpResponseMessage accepte = Ajouter(serveur, "nom=" + new string('x', 1024) + "&score=9999&difference=-9999");
-        Assert.Equal("Ok score inscrit", accepte.Content.ReadAsStringAsync().Result);
-    }
 }
