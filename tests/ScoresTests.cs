@@ -35,6 +35,13 @@ public class ScoresTests : IDisposable
         finally { Moteur.TempsReel = false; }
     }
 
+    // La scène, les adresses https du jeu menées à ce serveur.
+    static void Construire(ServeurLocal serveur)
+    {
+        Outils.Construire();
+        Moteur.Adresses[Site] = serveur.Adresse;
+    }
+
     static void OuvrirScoresEnLigne()
     {
         Program.Executer("clic MenuPrincipal/Button-Score");
@@ -67,8 +74,7 @@ public class ScoresTests : IDisposable
     public void OngletScoresEnLigne_MontreJourSemaineEtAnneeAvecLeursDates()
     {
         using ServeurLocal serveur = new ServeurLocal("2025-06-15", Scores(("Bob", "2025-06-10", 1500), ("Alice", "2025-06-15", 800)));
-        Outils.Construire();
-        Moteur.Adresses[Site] = serveur.Adresse;
+        Construire(serveur);
         OuvrirScoresEnLigne();
 
         Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") != ""));
@@ -83,8 +89,7 @@ public class ScoresTests : IDisposable
     public void Actualiser_RechargeLeClassement()
     {
         using ServeurLocal serveur = new ServeurLocal();
-        Outils.Construire();
-        Moteur.Adresses[Site] = serveur.Adresse;
+        Construire(serveur);
         OuvrirScoresEnLigne();
         Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Aucun score"));
 
@@ -99,8 +104,7 @@ public class ScoresTests : IDisposable
     {
         ServeurLocal serveur = new ServeurLocal();
         serveur.Dispose();
-        Outils.Construire();
-        Moteur.Adresses[Site] = serveur.Adresse;
+        Construire(serveur);
         OuvrirScoresEnLigne();
 
         Assert.True(Attendre(() => Texte(Ligne + "Statut").StartsWith("Scores temporairement indisponibles.")));
@@ -132,8 +136,7 @@ public class ScoresTests : IDisposable
     public void Publier_AvecPseudo_PublieEtLeClassementMontreLeScore()
     {
         using ServeurLocal serveur = new ServeurLocal();
-        Outils.Construire();
-        Moteur.Adresses[Site] = serveur.Adresse;
+        Construire(serveur);
         // Classement déjà chargé avant la publication : la publication doit le faire relire.
         OuvrirScoresEnLigne();
         Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Aucun score"));
