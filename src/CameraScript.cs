@@ -35,11 +35,12 @@ public class CameraScript : MonoBehaviour
 		float zoomDelta =
 			Mouse.current == null ? 0f : Mouse.current.scroll.ReadValue().y * 0.001f;
 
+		float zoomAvant = ZoomAmount;
 		ZoomAmount += zoomDelta ;
 		ZoomAmount = Mathf.Clamp(ZoomAmount , -MaxToClamp , MaxToClamp );
 		// The move is limited to the room left before the ±MaxToClamp bound. Once that bound is
 		// reached, scrolling further outward moves the camera by 0.
-		var limitedMove = Mathf.Min(Mathf.Abs(zoomDelta), MaxToClamp - Mathf.Abs(ZoomAmount));
+		var limitedMove = Mathf.Abs(ZoomAmount - zoomAvant);
 		gameObject.transform.Translate(0 , 0 ,  limitedMove * ROTSpeed * Mathf.Sign(zoomDelta)  );
 
 		
