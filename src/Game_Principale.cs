@@ -212,6 +212,8 @@ public class Game_Principale : MonoBehaviour
 
         //RAZ des variables de jeu
         Belote.jeu_MeneNum = 0;
+        Belote.jeu_Preneur = 0;
+        Belote.jeu_CoulAtout = 0;
         Belote.jeu_PtsEnLitige = 0;
         Belote.jeu_PtsGlobalNous = 0;
         Belote.jeu_PtsGlobalEux = 0;
