@@ -56,6 +56,9 @@ public class JeuTests
     public void NouvellePartie_LesChoixDuPanneauLancentLaPartie()
     {
         Outils.Construire();
+        // Relancée pendant une donne qui a un preneur : la nouvelle partie ne garde ni preneur ni atout.
+        Commencer(true);
+        Assert.True(Moteur.Jusqua(() => Belote.jeu_CoulAtout > 0, 120f));
         Outils.Clic("MenuPrincipal/Button-NewGame");
         Assert.Contains("Panel-NewGame/Button-Commencer/Text : Commencer", Ecran);
         foreach (string c in new[] { "GroupPartie/Toggle-Automatique", "GroupRotation/Toggle-rotationAH", "ChoixIA-J3/Toggle-N2", "Button-Commencer" })
@@ -239,6 +242,13 @@ public class JeuTests
         Moteur.Avancer(1f);
         Assert.Contains("Caméra : 10.08 -9.23", Ecran);   // 1,2 vers l'avant de la caméra inclinée de 50°
         Program.Executer("molette -120");
+        Moteur.Avancer(1f);
+        Assert.Contains("Caméra : 11.00 -10.00", Ecran);
+        // Au-delà de la borne (ZoomAmount ±10, soit 100 le long de la vue) la caméra s'arrête, puis revient au départ.
+        Program.Executer("molette 20000");
+        Moteur.Avancer(1f);
+        Assert.Contains("Caméra : -65.60 54.28", Ecran);
+        Program.Executer("molette -10000");
         Moteur.Avancer(1f);
         Assert.Contains("Caméra : 11.00 -10.00", Ecran);
     }
