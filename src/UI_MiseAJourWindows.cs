@@ -189,15 +189,15 @@ internal sealed class UI_MiseAJourWindows : MonoBehaviour {
             texte.text = "Téléchargement : " + (demande.downloadProgress * 100).ToString("0") + " %";
             yield return null;
         }
-        if (annulation) { demande.Abort(); yield break; }
+        if (annulation) { demande.Abort(); FinTelechargement("Téléchargement interrompu."); yield break; }
         // Byte count must equal the manifest size exactly; a different length counts as failed.
         if (demande.result != UnityWebRequest.Result.Success || demande.downloadedBytes != (ulong)livraison.octets) {
-            texte.text = "Téléchargement interrompu."; action.interactable = true;
+            FinTelechargement("Téléchargement interrompu.");
             yield break;
         }
         try {
             if (new FileInfo(temporaire).Length != livraison.octets || !EmpreinteValide(temporaire)) {
-                texte.text = "Fichier invalide."; action.interactable = true; yield break;
+                FinTelechargement("Fichier invalide."); yield break;
             }
             // Replaces any earlier file of the same version before the move.
             if (File.Exists(chemin)) File.Delete(chemin);
@@ -207,11 +207,18 @@ internal sealed class UI_MiseAJourWindows : MonoBehaviour {
             MarquerOrigineInternet(chemin);
         } catch (Exception erreur) when (erreur is IOException || erreur is UnauthorizedAccessException ||
             erreur is CryptographicException) {
-            texte.text = "Validation du fichier impossible."; action.interactable = true; yield break;
+            FinTelechargement("Validation du fichier impossible."); yield break;
         }
         fichier = chemin; telechargement = false; annulation = false;
         texte.text = "Téléchargement terminé.\nValidation Authenticode requise."; action.interactable = true;
         libelleAction.text = "Installer"; libelleFermer.text = "Fermer";
+    }
+
+    // Ends a failed or cancelled download as the success path above ends: the dialog can be closed
+    // again and the download retried.
+    private void FinTelechargement(string message) {
+        telechargement = false; annulation = false; libelleFermer.text = "Fermer";
+        texte.text = message; action.interactable = true;
     }
 
     private void MarquerOrigineInternet(string chemin) {
