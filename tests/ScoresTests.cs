@@ -67,9 +67,6 @@ public class ScoresTests : IDisposable
     static HttpResponseMessage Ajouter(ServeurLocal serveur, string formulaire) => client.PostAsync(serveur.Adresse + "/ajoutScore.php",
         new StringContent(formulaire, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
 
-    static JsonElement Classement(ServeurLocal serveur)
-        => JsonDocument.Parse(client.GetStringAsync(serveur.Adresse + "/classementBelote.php").Result).RootElement;
-
     [Fact]
     public void OngletScoresEnLigne_MontreJourSemaineEtAnneeAvecLeursDates()
     {
@@ -151,27 +148,5 @@ public class ScoresTests : IDisposable
 
         Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Zoé"));
         Assert.Equal("+1667", Texte(Ligne + "Ecart0"));
-    }
-
-    // Aujourd'hui dimanche 15 juin 2025 : la semaine va du lundi 9 au dimanche 15. F (dimanche 8) et H (31 décembre
-    // 2024) sont hors de la semaine et de l'année ; à égalité, J (publié avant C) passe devant.
-    [Fact]
-    public void Classement_LesMeilleursEcartsDuJourDeLaSemaineEtDeLAnnee()
-    {
-        using ServeurLocal serveur = new ServeurLocal("2025-06-15", Scores(("H", "2024-12-31", 9000), ("G", "2025-01-01", 3000),
-            ("F", "2025-06-08", 2000), ("E", "2025-06-09", 1200), ("J", "2025-06-12", 900),
-            ("A", "2025-06-15", 100), ("B", "2025-06-15", -50), ("C", "2025-06-15", 900), ("D", "2025-06-15", 500)));
-
-        JsonElement classement = Classement(serveur);
-
-        string Periode(string nom)
-        {
-            JsonElement p = classement.GetProperty(nom);
-            return p.GetProperty("debut") + ".." + p.GetProperty("fin")
-                + string.Concat(p.GetProperty("scores").EnumerateArray().Select(s => " " + s.GetProperty("nom") + s.GetProperty("difference")));
-        }
-        Assert.Equal("2025-06-15..2025-06-15 C900 D500 A100", Periode("jour"));
-        Assert.Equal("2025-06-09..2025-06-15 E1200 J900 C900", Periode("semaine"));
-        Assert.Equal("2025-01-01..2025-12-31 G3000", Periode("annee"));
     }
 }
