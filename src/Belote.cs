@@ -457,11 +457,11 @@ public static class Belote
                 MelangePasseEux = true;
                 jeu_ResultatPartieTexte.Add("Nous sommes dedans de " + LibellePoints(VolAPoignee));
             }
-            // An exact tie (81, or 91 with belote) gives the defenders 81. The taker's 81 is added
-            // to jeu_PtsEnLitige and goes to the next team marked in MelangePasse.
+            // An exact tie (81, or 91 with belote) gives the defenders their own card points. The
+            // taker's 81 is added to jeu_PtsEnLitige and goes to the next team marked in MelangePasse.
             if ((jeu_MenePointsNous + ValAnnonceBelote) == SeuilPassageSaut)
             {
-                MenePointsEuxTemp = 81;
+                MenePointsEuxTemp = jeu_MenePointsEux;
                 jeu_PtsEnLitige = jeu_PtsEnLitige + 81;
                 jeu_ResultatPartieTexte.Add("Nous sommes en litige\n");
             }
@@ -529,7 +529,7 @@ public static class Belote
             }
             if ((jeu_MenePointsEux + ValAnnonceRebelote) == SeuilPassageSaut)
             {
-                MenePointsNousTemp = 81;
+                MenePointsNousTemp = jeu_MenePointsNous;
                 jeu_PtsEnLitige = jeu_PtsEnLitige + 81;
                 jeu_ResultatPartieTexte.Add("Les adversaires sont en litige\n");
             }

@@ -19,8 +19,9 @@ public class CameraScript : MonoBehaviour
 	// Update is called once per frame
 	public virtual void  Update (){
 		
-		// A new Invoke is queued every frame, so each frame's zoom is read 0.6 s later, which also
-		// covers the intro delay.
+		// A new Invoke is queued every frame with that frame's scroll, so each frame's zoom is applied
+		// 0.6 s later, which also covers the intro delay.
+		defilements.Enqueue(Mouse.current == null ? 0f : Mouse.current.scroll.ReadValue().y);
 		Invoke("AppelMoletteSourisPOurZoom" , 0.6f);
 	
 		
@@ -31,9 +32,10 @@ public class CameraScript : MonoBehaviour
 	public float ZoomAmount;
 	public float MaxToClamp = 10;
 	public float ROTSpeed = 10;
+	private readonly System.Collections.Generic.Queue<float> defilements = new System.Collections.Generic.Queue<float>();
 	public  void  AppelMoletteSourisPOurZoom (){
 		float zoomDelta =
-			Mouse.current == null ? 0f : Mouse.current.scroll.ReadValue().y * 0.001f;
+			defilements.Count == 0 ? 0f : defilements.Dequeue() * 0.001f;
 
 		float zoomAvant = ZoomAmount;
 		ZoomAmount += zoomDelta ;

@@ -17,6 +17,7 @@ public class HTMLTableFetcher : MonoBehaviour
     /// </summary>
     private float dernierSucces = -10000f;
     private UnityWebRequest requete;
+    private bool reprise;
 
     public ClassementBelote DernierClassement { get; private set; }
     public bool Chargement { get; private set; }
@@ -76,4 +77,7 @@ public class HTMLTableFetcher : MonoBehaviour
         Chargement = false; Erreur = !succes; Notifier();
     }
     private void OnDestroy() { if (requete != null) { requete.Abort(); requete.Dispose(); requete = null; } }
+    // Deactivation stops the coroutine: the request is dropped, and sent again on reactivation.
+    private void OnDisable() { if (Chargement) { OnDestroy(); Chargement = false; reprise = true; } }
+    private void OnEnable() { if (reprise) { reprise = false; Actualiser(true); } }
 }

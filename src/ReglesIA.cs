@@ -104,7 +104,7 @@ public static class ReglesIA
         if (plis[preneurE] == 8) add[preneurE] += 252 + litige;
         else if (plis[contre] == 8) add[contre] += 252 + litige;
         else if (points[preneurE] + belote[preneurE] < cible) add[contre] += 162 + litige;
-        else if (points[preneurE] + belote[preneurE] == cible) add[contre] += 81;
+        else if (points[preneurE] + belote[preneurE] == cible) add[contre] += points[contre];
         else { add[0] += points[0]; add[1] += points[1]; add[preneurE] += litige; }
         return add;
     }

@@ -45,14 +45,13 @@ public class UI_Interface : MonoBehaviour {
     }
 
     /// <summary>
-    /// Start repeats the lookups through GameObject.Find, which only returns active objects, so an
-    /// inactive panel sets its field to null.
+    /// Start repeats the lookups by child path, which also finds an inactive panel.
     /// </summary>
     public virtual void Start() {
-        PanelNewGame = GameObject.Find("Panel-NewGame");
-        PanelScore = GameObject.Find("Panel-Score");
-        PanelOptions = GameObject.Find("Panel-Options");
-        PanelEnregistrement = GameObject.Find("Panel-Enregistrement");
+        PanelNewGame = transform.Find("Panel-NewGame").gameObject;
+        PanelScore = transform.Find("Panel-Score").gameObject;
+        PanelOptions = transform.Find("Panel-Options").gameObject;
+        PanelEnregistrement = transform.Find("Panel-Enregistrement").gameObject;
         TextInfo.text = "En attente de preneur";
         ActualiseEnregistrement();
         UI_CaseDoree.Habiller(transform);

@@ -251,6 +251,14 @@ public class JeuTests
         Program.Executer("molette -10000");
         Moteur.Avancer(1f);
         Assert.Contains("Caméra : 11.00 -10.00", Ecran);
+        // Passé de la vitesse lente à la rapide, plusieurs appels tombent dans une image : le cran n'est compté qu'une fois.
+        Outils.Clic("MenuPrincipal/Button-Option");
+        Outils.Clic("Panel-Options/GroupVitesse/ToggleVitesse1");
+        Moteur.Avancer(1f);
+        Outils.Clic("Panel-Options/GroupVitesse/ToggleVitesse3");
+        Program.Executer("molette 120");
+        Moteur.Avancer(1f);
+        Assert.Contains("Caméra : 10.08 -9.23", Ecran);
     }
 
     [Fact]

@@ -22,8 +22,11 @@ static class Outils
         }
     }
 
-    /// <summary>Construit et charge la scène ; le même fichier de préférences rejoue un redémarrage.</summary>
-    internal static string Construire(string preferences = null)
+    /// <summary>
+    /// Construit et charge la scène ; le même fichier de préférences rejoue un redémarrage ; avantDemarrage change la
+    /// scène chargée avant sa première image (avant les Start).
+    /// </summary>
+    internal static string Construire(string preferences = null, Action avantDemarrage = null)
     {
         preferences ??= Path.Combine(Path.GetTempPath(), "belote-test-" + Guid.NewGuid().ToString("N") + ".json");
         // Les fenêtres de la scène précédente se ferment : UI_FenetreAnimee retient la fenêtre ouverte.
@@ -40,6 +43,7 @@ static class Outils
         Moteur.Journal = ligne => Journal.Add(ligne);
         Moteur.OuvertureUrl = url => Journal.Add("OpenURL " + url);
         Scene.Construire(Depot, preferences);
+        avantDemarrage?.Invoke();
         Moteur.Image();
         return preferences;
     }

@@ -105,6 +105,13 @@ public class PanneauxTests : IDisposable
         Assert.Contains("Panel-Enregistrement/InputField-Nom/Text : ELODIE\n", ecran);
         Assert.Contains("Panel-Enregistrement/TextEnregReussi : Mauvais code ou mauvais nom !", ecran);
         Assert.Contains("MenuPrincipal/Button-Enregistrement/Text : Enregistrement", ecran);
+        // Un panneau inactif au démarrage de la scène s'ouvre encore par son bouton une fois activé.
+        GameObject panneau = null;
+        Outils.Construire(null, () => (panneau = Scene.Trouver<UI_PanelEnregistrement>("Panel-Enregistrement").gameObject).SetActive(false));
+        panneau.SetActive(true);
+        Moteur.Image();
+        Outils.Clic("MenuPrincipal/Button-Enregistrement");
+        Assert.Contains("Panel-Enregistrement/Button-Enregistrer/Text : Enregistrer", Ecran);
     }
 
     [Fact]

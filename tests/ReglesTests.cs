@@ -92,6 +92,7 @@ public class ReglesTests : IDisposable
     [InlineData(1, 0, "", 2, 0, 252)]               // preneur mis capot
     [InlineData(1, 3, "1-8", 1, 92, 90)]            // 72 + belote 20 > 91 : faite, belote comptée
     [InlineData(1, 2, "1-8,13,14,16", 1, 0, 182)]   // 88 < 91 avec la belote adverse : dedans, 162 + 20
+    [InlineData(1, 1, "1-8,13-15", 2, 20, 91)]      // 71 + belote 20 = 91 : litige, la défense garde ses 91
     [InlineData(2, 0, "1-16", 1, 162, 0)]           // preneur Eux dedans avec 60
     public void PointsDeLaDonne(int preneur, int belote, string nous, int dernier, int attenduNous, int attenduEux)
     {
@@ -110,6 +111,13 @@ public class ReglesTests : IDisposable
         Donne(1, 0, "1-16", 1);        // faite 102 à 60, plus le litige
         Assert.Equal((183, 60, 0), (Belote.jeu_MenePointsNous, Belote.jeu_MenePointsEux, Belote.jeu_PtsEnLitige));
         Assert.Equal((183, 141), (Belote.jeu_PtsGlobalNous, Belote.jeu_PtsGlobalEux));
+    }
+
+    [Fact]
+    public void ScoresFinaux_EgaliteAvecBelote_LaDefenseGardeSesPoints()
+    {
+        // Preneur 91, défense 71 et la belote : égalité à 91, la défense garde ses 71 plus 20.
+        Assert.Equal(new[] { 0, 91 }, ReglesIA.ScoresFinaux(91, 71, 5, 3, 1, 2));
     }
 
     // Le siège 2 (partenaire) entame, le siège 3, preneur sur la carte qu'il pose, joue ensuite ;

@@ -94,6 +94,14 @@ public class ScoresTests : IDisposable
         Program.Executer("clic Panel-Score/ActualiserClassement");
 
         Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Alice"));
+
+        // La fenêtre désactivée pendant la requête : réactivée, elle recharge le classement.
+        Ajouter(serveur, "nom=Bob&score=5500&difference=1500");
+        Program.Executer("clic Panel-Score/ActualiserClassement");
+        GameObject panneau = Scene.Trouver<UI_PanelScore>("Panel-Score").gameObject;
+        panneau.SetActive(false);
+        panneau.SetActive(true);
+        Assert.True(Attendre(() => Texte(Ligne + "Pseudo0") == "Bob"));
     }
 
     [Fact]

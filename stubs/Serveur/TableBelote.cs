@@ -419,7 +419,7 @@ sealed class TableBelote
     private void Compter()
     {
         int[] resultat = ReglesIA.ScoresFinaux(points[0], points[1], plis[0], plis[1], preneur, beloteJoueur, litige);
-        // À égalité avec la cible (sans capot), ScoresFinaux donne 81 à la défense : les 81 du preneur restent en litige.
+        // À égalité avec la cible (sans capot), ScoresFinaux donne à la défense ses points : les 81 du preneur restent en litige.
         int equipe = ReglesIA.Equipe(preneur), cible = beloteJoueur > 0 ? 91 : 81;
         int belote = beloteJoueur > 0 && ReglesIA.Equipe(beloteJoueur) == equipe ? 20 : 0;
         litige = plis[0] != 8 && plis[1] != 8 && points[equipe] + belote == cible ? litige + 81 : 0;
