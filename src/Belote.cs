@@ -293,7 +293,7 @@ public static class Belote
         if (JNum == 4) { Joueur_Main4 = MainTemp; }
     }
 
-    public static void RemoveValueFromArray(int[] array, int id) 
+    public static int[] RemoveValueFromArray(int[] array, int id) 
     {
         int n = 0, i = 0;
         for (int j = 0; j < array.Length; j++)
@@ -310,6 +310,7 @@ public static class Belote
                 i++;
             }
         }
+        return temp;
     }
 
     /// <summary>
@@ -661,11 +662,11 @@ public static class Belote
             }
             if (Tour == 2)
             {
-                while (APrendre == CarteCoul(jeu_CarteProposee)) 
+                while (APrendre == 0 || APrendre == CarteCoul(jeu_CarteProposee)) 
                 { 
                     APrendre = UnityEngine.Random.Range(1, 4); 
                 }
-                jeu_CoulAtout = CarteCoul(APrendre);
+                jeu_CoulAtout = APrendre;
             }
         }
         if (jeu_CoulAtout > 0)

@@ -266,7 +266,7 @@ public class Carte3DObjet : MonoBehaviour
     public virtual IEnumerator JoueCarteJoueur1()
     {
         GameObject Cible1Dest = GameObject.Find("P1Arrivee");
-        Vector3 rotation = new Vector3(Cible1Dest.transform.rotation.x, Cible1Dest.transform.rotation.z, 180);
+        Vector3 rotation = new Vector3(Cible1Dest.transform.eulerAngles.x, Cible1Dest.transform.eulerAngles.y, 180);
 
         // The card first pulls back 3 units in z for half a second, and the wait below lets that
         // finish before the move to the table begins.

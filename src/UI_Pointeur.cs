@@ -81,6 +81,7 @@ public class UI_Pointeur : MonoBehaviour {
     /// Clears hover states and the custom cursor so none remain while the pointer is disabled.
     /// </summary>
     void OnDisable() {
+        if (bouton != null) bouton.Survoler(false);
         if (caseSurvolee != null) caseSurvolee.Survoler(false);
         if (CarteSurvolee != null) CarteSurvolee.RetireSurvol();
         Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
