@@ -186,8 +186,7 @@ public static class Belote
         {
             int p1 = UnityEngine.Random.Range(1, 33);
             int p2 = UnityEngine.Random.Range(1, 33);
-            int temp = 0;
-            temp = jeu_Pile[p1];
+            int temp = jeu_Pile[p1];
             jeu_Pile[p1] = jeu_Pile[p2];
             jeu_Pile[p2] = temp;
         }
@@ -341,8 +340,7 @@ public static class Belote
         jeu_PlisRealisesEux = 0;
         foreach (int c in jeu_Cartes_Ramassees_Nous)
         {
-            object Carte = c;
-            point=point+CartePts((int)Carte);
+            point=point+CartePts(c);
             jeu_MenePointsNous = point;
             jeu_PlisRealisesNous = jeu_PlisRealisesNous + 1;
         }
@@ -411,20 +409,20 @@ public static class Belote
         int[] Joueurs_PourNous = { 1, 3 };
         int[] Joueurs_PourEux = { 2, 4 };
 
-        int ValAnnonceBelote=0;
-        int ValAnnonceRebelote = 0;
+        int ValAnnonceBeloteNous=0;
+        int ValAnnonceBeloteEux = 0;
 
         // The threshold rises to 91 whichever team holds belote. Only the holding team adds its 20
         // when comparing against it.
         if (Joueurs_PourNous.Contains(jeu_BeloteAnnonceeParJoueurNum))
         {
             SeuilPassageSaut = 91;
-            ValAnnonceBelote = 20;
+            ValAnnonceBeloteNous = jeu_AnnoncesValeur_Belote;
         }
         if (Joueurs_PourEux.Contains(jeu_BeloteAnnonceeParJoueurNum))
         {
             SeuilPassageSaut = 91;
-            ValAnnonceRebelote = 20;
+            ValAnnonceBeloteEux = jeu_AnnoncesValeur_Belote;
         }
 
 
@@ -450,17 +448,17 @@ public static class Belote
             }
             // For example, with a threshold of 81 and 70 points, the takers are in by 11 and the
             // defenders take all 162.
-            if ((jeu_MenePointsNous >= 1) && ((jeu_MenePointsNous + ValAnnonceBelote) <= SeuilPassageSaut - 1))
+            if ((jeu_MenePointsNous >= 1) && ((jeu_MenePointsNous + ValAnnonceBeloteNous) <= SeuilPassageSaut - 1))
             {
-                int VolAPoignee = (SeuilPassageSaut - ((jeu_MenePointsNous + ValAnnonceBelote)));
+                int NbrPointsDedans = (SeuilPassageSaut - ((jeu_MenePointsNous + ValAnnonceBeloteNous)));
                 MenePointsEuxTemp = 162; // le 162 du preneur
                 IsDedansNous++;
                 MelangePasseEux = true;
-                jeu_ResultatPartieTexte.Add("Nous sommes dedans de " + LibellePoints(VolAPoignee));
+                jeu_ResultatPartieTexte.Add("Nous sommes dedans de " + LibellePoints(NbrPointsDedans));
             }
             // An exact tie (81, or 91 with belote) gives the defenders their own card points. The
             // taker's 81 is added to jeu_PtsEnLitige and goes to the next team marked in MelangePasse.
-            if ((jeu_MenePointsNous + ValAnnonceBelote) == SeuilPassageSaut)
+            if ((jeu_MenePointsNous + ValAnnonceBeloteNous) == SeuilPassageSaut)
             {
                 MenePointsEuxTemp = jeu_MenePointsEux;
                 jeu_PtsEnLitige = jeu_PtsEnLitige + 81;
@@ -468,13 +466,13 @@ public static class Belote
             }
             // For example, 85 points plus a 20 belote against 91 passes by 14, and each team keeps
             // its own trick points.
-            if ((jeu_MenePointsNous + ValAnnonceBelote) > SeuilPassageSaut && jeu_MenePointsNous <= 161)
+            if ((jeu_MenePointsNous + ValAnnonceBeloteNous) > SeuilPassageSaut && jeu_MenePointsNous <= 161)
             {
                 MenePointsNousTemp = jeu_MenePointsNous;
                 MenePointsEuxTemp = jeu_MenePointsEux;
 
 
-                int NbrPointsAuPasse = (jeu_MenePointsNous + ValAnnonceBelote) - SeuilPassageSaut;
+                int NbrPointsAuPasse = (jeu_MenePointsNous + ValAnnonceBeloteNous) - SeuilPassageSaut;
                                     
                 IsPassageNous++;
                 IsDedansEux++; //
@@ -520,26 +518,26 @@ public static class Belote
                 MelangePasseNous = true;
 
             }
-            if ((jeu_MenePointsEux >= 1) && ((jeu_MenePointsEux + ValAnnonceRebelote) <= SeuilPassageSaut - 1))
+            if ((jeu_MenePointsEux >= 1) && ((jeu_MenePointsEux + ValAnnonceBeloteEux) <= SeuilPassageSaut - 1))
             {
-                int VolAPoignee = (SeuilPassageSaut -((jeu_MenePointsEux + ValAnnonceRebelote )));
+                int NbrPointsDedans = (SeuilPassageSaut -((jeu_MenePointsEux + ValAnnonceBeloteEux )));
                 MenePointsNousTemp = 162; // le 162 du preneur
                 IsDedansEux++;
                 MelangePasseNous = true;
-                jeu_ResultatPartieTexte.Add("Les adversaires sont dedans de " + LibellePoints(VolAPoignee));
+                jeu_ResultatPartieTexte.Add("Les adversaires sont dedans de " + LibellePoints(NbrPointsDedans));
             }
-            if ((jeu_MenePointsEux + ValAnnonceRebelote) == SeuilPassageSaut)
+            if ((jeu_MenePointsEux + ValAnnonceBeloteEux) == SeuilPassageSaut)
             {
                 MenePointsNousTemp = jeu_MenePointsNous;
                 jeu_PtsEnLitige = jeu_PtsEnLitige + 81;
                 jeu_ResultatPartieTexte.Add("Les adversaires sont en litige\n");
             }
-            if ((jeu_MenePointsEux + ValAnnonceRebelote) > SeuilPassageSaut && jeu_MenePointsEux <= 161)
+            if ((jeu_MenePointsEux + ValAnnonceBeloteEux) > SeuilPassageSaut && jeu_MenePointsEux <= 161)
             {
                 MenePointsEuxTemp = jeu_MenePointsEux;
                 MenePointsNousTemp = jeu_MenePointsNous;
 
-                int NbrPointsAuPasse = (jeu_MenePointsEux + ValAnnonceRebelote) - SeuilPassageSaut;
+                int NbrPointsAuPasse = (jeu_MenePointsEux + ValAnnonceBeloteEux) - SeuilPassageSaut;
 
                 
                 IsPassageEux++;
@@ -652,10 +650,10 @@ public static class Belote
     {
         jeu_CoulAtout = 0;
         int APrendre = 0;
-        int dict = UnityEngine.Random.Range(1, 100);
-        if (dict > 50)//pas malin
+        int tirage = UnityEngine.Random.Range(1, 100);
+        if (tirage > 50)//pas malin
         {
-            Debug.Log("Dans Fonction ChoisiSiPrends --" + dict + "/50- Atout retenu ");
+            Debug.Log("Dans Fonction ChoisiSiPrends --" + tirage + "/50- Atout retenu ");
             if (Tour == 1)
             {
                 jeu_CoulAtout = CarteCoul(jeu_CarteProposee); // atout 
@@ -713,9 +711,8 @@ public static class Belote
             int NbrPourBelote = 0;
             foreach (int ca in main)       //  Compte les Belotes 
             {
-                object cartetemp = ca;
-                if ((CarteVal((int)cartetemp) == 6) && (CarteCoul((int)cartetemp) == CoulAtout)) { NbrPourBelote++; }
-                if ((CarteVal((int)cartetemp) == 7) && (CarteCoul((int)cartetemp) == CoulAtout)) { NbrPourBelote++; }
+                if ((CarteVal(ca) == 6) && (CarteCoul(ca) == CoulAtout)) { NbrPourBelote++; }
+                if ((CarteVal(ca) == 7) && (CarteCoul(ca) == CoulAtout)) { NbrPourBelote++; }
             }
             if (NbrPourBelote >= 2) { return true; } else { return false; }
         }
@@ -894,7 +891,6 @@ public static class Belote
         int JMaitre = JoueurMaitrePlis();
         int CMaitre = CarteMaitrePlis();
         int CouleurPremierePoseeTemp = CarteCoul(jeu_Carte_PremierePosee);
-        int _PartenaireMaitreTemp = Partenaire(jeu_JoueurEnCours);
         int NumeroJoueurQuiACoupe = -1;
         bool bEstMaitreEtapeCoupe = false;
         if (CarteCoul(CMaitre) == jeu_CoulAtout && jeu_CoulAtout != CouleurPremierePoseeTemp)
@@ -949,7 +945,7 @@ public static class Belote
         int CarteAVideSeule = 0;
         int CarteAPointsInutilesNonMaitrisesNonAtout = 0;
         int NumCarteChoisie = -1;
-        int As10SeulDansMain = 0;
+        int DixSeulDansMain = 0;
         {
             foreach (int c in mainTemp)
             {
@@ -964,7 +960,7 @@ public static class Belote
                     }
                     if (LongueurTemp == 1 && CarteVal(c) == 4)
                     {
-                        As10SeulDansMain = c;
+                        DixSeulDansMain = c;
                     }
                     if (CartePts(c) <= 10)
                     {
@@ -997,10 +993,10 @@ public static class Belote
         // Choix 2 - Le Coup 4 defausser un 10 seul dans sa couleur
         if (Coup == 4)
         {
-            if ((NumCarteChoisie <= 0 ) && (As10SeulDansMain >0) )
+            if ((NumCarteChoisie <= 0 ) && (DixSeulDansMain >0) )
             {
-                RenvoieDebug = RenvoieDebug + "Coup 4   : Se défausse d'un 10 de couleur " + CoulStr(CarteCoul(As10SeulDansMain));
-                NumCarteChoisie = As10SeulDansMain;
+                RenvoieDebug = RenvoieDebug + "Coup 4   : Se défausse d'un 10 de couleur " + CoulStr(CarteCoul(DixSeulDansMain));
+                NumCarteChoisie = DixSeulDansMain;
             }
             if ((NumCarteChoisie <= 0) && CarteAPointsInutilesNonMaitrisesNonAtout > 0)
             {
@@ -1064,21 +1060,21 @@ public static class Belote
     public static int Numero_Carte_Valeur_Dans_Main(List<int> main, int coul, int valeur) // un main pour chaque joueur // retourne la numero de carte d'une valeur nominale
     {
         int taille = main.Count;
-        int NumCarteValMoin5Num = -1;
+        int Num = -1;
         for (int loop = 0; loop < taille; loop++)
         {
             int c = main[loop];
-            if (coul == 0 && CartePts(c) == valeur) { NumCarteValMoin5Num = c; return c; }
+            if (coul == 0 && CartePts(c) == valeur) { Num = c; return c; }
             else
             {
                 if (CartePts(c) == valeur && coul == CarteCoul(c))
                 {
-                    NumCarteValMoin5Num = c;
+                    Num = c;
                     return c;
                 }
             }
         }
-        return NumCarteValMoin5Num; //renvoi -1 si pas trouvé
+        return Num; //renvoi -1 si pas trouvé
     }
 
     /// <summary>
@@ -1170,14 +1166,14 @@ public static class Belote
     /// </summary>
     public static int AtoutsEncoreDehors(int Joueur)
     {
-        int Nbr_Atout_bachoted = 0;
+        int NbrAtoutsJoues = 0;
         int NbrAtout_Joueur = 0;
         List<int> main = RenvoieTableauMain(Joueur);
-        foreach (int e in jeu_Cartes_Ramassees_Eux) { if (CarteCoul(e) == jeu_CoulAtout) { Nbr_Atout_bachoted++; } }
-        foreach (int e in jeu_Cartes_Ramassees_Nous){ if (CarteCoul(e) == jeu_CoulAtout) { Nbr_Atout_bachoted++; } }
-        foreach (int e in jeu_Plis_Encours) { if (CarteCoul(e) == jeu_CoulAtout) { Nbr_Atout_bachoted++; } }
+        foreach (int e in jeu_Cartes_Ramassees_Eux) { if (CarteCoul(e) == jeu_CoulAtout) { NbrAtoutsJoues++; } }
+        foreach (int e in jeu_Cartes_Ramassees_Nous){ if (CarteCoul(e) == jeu_CoulAtout) { NbrAtoutsJoues++; } }
+        foreach (int e in jeu_Plis_Encours) { if (CarteCoul(e) == jeu_CoulAtout) { NbrAtoutsJoues++; } }
         foreach (int e in main) { if (CarteCoul(e) == jeu_CoulAtout) { NbrAtout_Joueur++; } }
-        return 8 - Nbr_Atout_bachoted - NbrAtout_Joueur; // Renvoi le nombre d'atouts ni joués ni dans la main du joueur
+        return 8 - NbrAtoutsJoues - NbrAtout_Joueur; // Renvoi le nombre d'atouts ni joués ni dans la main du joueur
     }
 
     /// <summary>
@@ -1209,14 +1205,12 @@ public static class Belote
     /// </summary>
     public static bool PeutMonter(int JNum, int CarteDem)
     {
-        int cCarte;
         if (JNum > 0 && JNum < 5 && CarteDem > 0 && CarteDem < 33)
         {
             List<int> MainTemp = RenvoieTableauMain(JNum);
             foreach (int c in MainTemp)
             {
-                cCarte = c;
-                if (CarteCoul(cCarte) == CarteCoul(CarteDem) && CarteRang(cCarte) > CarteRang(CarteDem)) return true;
+                if (CarteCoul(c) == CarteCoul(CarteDem) && CarteRang(c) > CarteRang(CarteDem)) return true;
             }
         }
         else return false;
@@ -1251,7 +1245,7 @@ public static class Belote
         
         if (jeu_Coup == 1) { return ""; } // 1 er tour on peut jouer ce qu'on veut
         int Partenaire_Temp = Partenaire(Joueur);
-        bool bRetourDebug = false;
+        bool bRetourFournirCouleur = false;
         bool bRetourCoupeEtMaitriseAtout = false;
         bool bRetourMonterAtout = false;
         bool bRetourCoupeOuSousCoupe = false;
@@ -1259,11 +1253,8 @@ public static class Belote
         string MessageLog = "";
         int carteTemp = main[CarteIndex]; // la carte choisie par le joueur
         int cEncours = jeu_Carte_PremierePosee;
-        int CEtudeCouleur = CarteCoul(carteTemp);
         int CCouleurPremiere = CarteCoul(cEncours);
-        int[] temp = jeu_Plis_Encours;
         bool CarteMontableMaisPasPlus = PeutMonter(Joueur, CarteMaitrePlis() );
-        int CouleurPlis = CarteCoul(jeu_Carte_PremierePosee);        
         int CouleurJoueur = CarteCoul(carteTemp);
 
         //1- JOUEUR possede l'atout et ne joue pas la couleur demandee et Partenaire pas maitre = obligation de couper
@@ -1317,16 +1308,16 @@ public static class Belote
         {
             // Failing to follow suit outranks the trumping obligation.
             bRetourCoupeOuSousCoupe = false; //Au cas ou il aurait evalué avant l'infraction
-            bRetourDebug = true;
+            bRetourFournirCouleur = true;
         }
 
         // Later assignments win, so the message priority goes from bottom to top.
-        if (bRetourDebug) MessageLog =   "Vous devez fournir la couleur demandée";
+        if (bRetourFournirCouleur) MessageLog =   "Vous devez fournir la couleur demandée";
         if (bRetourCoupeOuSousCoupe) { MessageLog = "Vous devez couper";  }
         if (bRetourCoupeEtMaitriseAtout) { MessageLog = "Vous devez Couper et monter à l'atout"; }
         if (bRetourMonterAtout) { MessageLog = "Vous devez monter à l'atout"; }
         if (bRetourDefausseAtoutPetitNonCoupeEncore) { MessageLog = "Vous devez fournir un petit atout";  }
-        if (!bRetourCoupeOuSousCoupe && !bRetourCoupeEtMaitriseAtout && !bRetourMonterAtout && !bRetourDebug)
+        if (!bRetourCoupeOuSousCoupe && !bRetourCoupeEtMaitriseAtout && !bRetourMonterAtout && !bRetourFournirCouleur)
         {
             MessageLog = "";
         }    
@@ -1451,7 +1442,7 @@ public static class Belote
     public static int ChoisiSiPrends(int Joueur, int Tour)
     {
         jeu_CoulAtout = 0;
-        int CouleurPropose = (int)CarteCoul(jeu_CarteProposee);
+        int CouleurPropose = CarteCoul(jeu_CarteProposee);
         int ValeurComprisSeuilpourprendre = 40;
         string DebugMsgPourAfficher = "";       
         int ValeurDuJeu = 0;
@@ -1520,8 +1511,7 @@ public static class Belote
         int ScorePointsTotalCommeToutFrancais = 0;
         
         string MessageDebug = "";
-        List<int> MainTemp = new List<int>();
-        MainTemp = RenvoieTableauMain(Joueur);
+        List<int> MainTemp = RenvoieTableauMain(Joueur);
         List<int> MainTempPlusLaProposeeParLeTas = new List<int>(); // la main avec la carte proposee
         MessageDebug = MessageDebug + "Debut Evaluation du jeu du joueur : " + Joueur + " à l''atout " + CoulStr(CoulAtout) + "\n";
 
@@ -1543,15 +1533,15 @@ public static class Belote
         MessageDebug = MessageDebug + "Evaluation de base avec atout " + CoulStr(CoulAtout) + ": " + ScorePointsTotalCommeToutFrancais + " \n";
 
         // 4 Bonus pour le suivant du donneur
-        if (Joueur == ReglesIA.Suivant((int)jeu_DonneurEnCours, (int)jeu_SensRotation))
+        if (Joueur == ReglesIA.Suivant(jeu_DonneurEnCours, jeu_SensRotation))
         {
             // Bonus for the seat right after the dealer in the current direction of play.
-            ScorePointsTotalCommeToutFrancais = ScorePointsTotalCommeToutFrancais + (int)BonusPointsDone_PourSaPutanisseDeSoeurActrice_QuiNAPasPuManger;
+            ScorePointsTotalCommeToutFrancais = ScorePointsTotalCommeToutFrancais + BonusPointsDone_PourSaPutanisseDeSoeurActrice_QuiNAPasPuManger;
             MessageDebug = MessageDebug + "Bonus Sous pissée \n";
         }
 
         // 6 bonus d'une belote
-        if (BeloteDansjeu(MainTempPlusLaProposeeParLeTas, (int)CoulAtout))
+        if (BeloteDansjeu(MainTempPlusLaProposeeParLeTas, CoulAtout))
         {
             ScorePointsTotalCommeToutFrancais = ScorePointsTotalCommeToutFrancais + BonusPoints_SiBelote;
             MessageDebug = MessageDebug + "Bonus Belote \n";
@@ -1640,8 +1630,7 @@ public static class Belote
             if (CarteCoul(C) == CoulAtout)
             {
 
-                int ValeurNoteAtoutRenvoyee = PtsAtout[CarteVal(C) - 1];
-                return ValeurNoteAtoutRenvoyee;
+                return PtsAtout[CarteVal(C) - 1];
             }
             else
             {
