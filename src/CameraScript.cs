@@ -58,19 +58,16 @@ public class CameraScript : MonoBehaviour
 		animat.enabled = false;
 		
 		
-		float x = 0.34f;
 		var vec = transform.position;
-		vec.x = x;
+		vec.x = 0.34f;
 		transform.position = vec ;
 		
-		float y = 2.94f;
 		var vec2 = transform.position;
-		vec2.y = y;
+		vec2.y = 2.94f;
 		transform.position = vec2;
 		
-		float z = -3.5f;
 		var vec3 = transform.position;
-		vec3.z = z;
+		vec3.z = -3.5f;
 		transform.position = vec3;
 		
 		Debug.Log("Fin de l'animation de la Caméra");

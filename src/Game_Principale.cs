@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using trajetcartestable = global::TrajetCartesTable;
 
 [System.Serializable]
 public class Game_Principale : MonoBehaviour
@@ -139,12 +138,9 @@ public class Game_Principale : MonoBehaviour
             if (carte != null) carte.SendMessage("AnnuleAnimationsEnCours");
         }
 
-        // These panels have to exist in the scene, because their components are used without a
-        // null check.
+        // These panels have to exist in the scene, because they are used without a null check.
         var panelPrends1 = GameObject.Find("Panel-Prends1");
         var panelPrends2 = GameObject.Find("Panel-Prends2");
-        var p1Comp = panelPrends1.GetComponent<UI_PanelPrends1>();
-        var p2Comp = panelPrends2.GetComponent<UI_PanelPrends2>();
         panelPrends1.SendMessage("HidePanel");
         panelPrends2.SendMessage("HidePanel");
         Debug.Log("Partie interrompue par joueur");
@@ -176,7 +172,7 @@ public class Game_Principale : MonoBehaviour
             if (visuel == null) continue;
             visuel.RetireSurvol();
             visuel.transform.parent.SetPositionAndRotation(
-                new Vector3(origine.x, 0.04f + 0.02f * carte, origine.z), Quaternion.identity);
+                new Vector3(origine.x, 0.04f + TrajetCartesTable.Epaisseur * carte, origine.z), Quaternion.identity);
         }
 
         var panelScore = UI_Interface.PanelScore.GetComponent<UI_PanelScore>();
@@ -316,7 +312,7 @@ public class Game_Principale : MonoBehaviour
                 GameSignaleErreur(new InvalidOperationException("Carte choisie devenue illégale"));
                 yield break;
             }
-            Debug.Log("<color=red>Carte choisie " + Belote.CarteStr((byte)Belote.jeu_Carte_Choisie) + "</color>");
+            Debug.Log("<color=red>Carte choisie " + Belote.CarteStr(Belote.jeu_Carte_Choisie) + "</color>");
             //Position la carte choisie sur la zone arrivée
             PositionneHauteurArriveeCarteJoueeSurTable();
             GameObject carte = GameGetCarteobject(Belote.jeu_Carte_Choisie);
@@ -331,8 +327,8 @@ public class Game_Principale : MonoBehaviour
             {
                 pivot.position = GameObject.Find("P" + trajetJoueur + "Position").transform.position;
             }
-            Vector3 posinitiale = GameObject.Find("P" + trajetJoueur + "Arrivee").transform.position;
-            yield return trajetcartestable.Deplacer(new[] { pivot }, new[] { posinitiale }, Quaternion.Euler(0f, 0f, 180f), 0.78f);
+            Vector3 positionArrivee = GameObject.Find("P" + trajetJoueur + "Arrivee").transform.position;
+            yield return TrajetCartesTable.Deplacer(new[] { pivot }, new[] { positionArrivee }, TrajetCartesTable.FaceRetournee, 0.78f);
             if (PartieArretee) yield break;
             physiqueAJouer.JoueSonPoseCarte();
             if (Belote.jeu_Coup == 1) Belote.jeu_Carte_PremierePosee = Belote.jeu_Carte_Choisie;
@@ -429,26 +425,26 @@ public class Game_Principale : MonoBehaviour
             while (!sortie)
             {
                 yield return null;
-                var fenetre0 = PanelPrends1.GetComponent<UI_PanelPrends1>();
+                var fenetre = PanelPrends1.GetComponent<UI_PanelPrends1>();
                 // If the panel was hidden while no animated window was busy, it is shown again, so
                 // the prompt cannot vanish while the coroutine waits.
-                if (!fenetre0.visible && !UI_FenetreAnimee.Occupee)
-                    fenetre0.ShowPanel();
-                if (fenetre0.Prends || fenetre0.PrendsPas)
+                if (!fenetre.visible && !UI_FenetreAnimee.Occupee)
+                    fenetre.ShowPanel();
+                if (fenetre.Prends || fenetre.PrendsPas)
                 {
-                    if (fenetre0.Prends == true)
+                    if (fenetre.Prends == true)
                     {
                         Belote.jeu_Preneur = 1;
-                        Belote.jeu_CoulAtout = Belote.CarteCoul((byte)Belote.jeu_CarteProposee);
+                        Belote.jeu_CoulAtout = Belote.CarteCoul(Belote.jeu_CarteProposee);
                         Debug.Log("Preneur est joueur UN apres click dans la fenetre");
                     }
-                    if (fenetre0.PrendsPas == true)
+                    if (fenetre.PrendsPas == true)
                     {
                         Debug.Log("Joueur UN n'a pas pris apres click ");
 
                     }
-                    fenetre0.Prends = false;
-                    fenetre0.PrendsPas = false;
+                    fenetre.Prends = false;
+                    fenetre.PrendsPas = false;
                     sortie = true;
                 }
             }
@@ -457,29 +453,29 @@ public class Game_Principale : MonoBehaviour
         if (tour == 2)
         {
             GameObject PanelPrends2 = GameObject.Find("Panel-Prends2");
-            PanelPrends2.SendMessage("ShowPanel", Belote.CarteCoul((byte)Belote.jeu_CarteProposee));
+            PanelPrends2.SendMessage("ShowPanel", Belote.CarteCoul(Belote.jeu_CarteProposee));
             sortie = false;
             int Atout = 0;
             while (!sortie)
             {
                 yield return null;
-                var fenetre0 = PanelPrends2.GetComponent<UI_PanelPrends2>();
-                if (!fenetre0.visible && !UI_FenetreAnimee.Occupee)
-                    fenetre0.ShowPanel(Belote.CarteCoul(Belote.jeu_CarteProposee));
+                var fenetre = PanelPrends2.GetComponent<UI_PanelPrends2>();
+                if (!fenetre.visible && !UI_FenetreAnimee.Occupee)
+                    fenetre.ShowPanel(Belote.CarteCoul(Belote.jeu_CarteProposee));
                 // Suit codes for the second round: 1 is carreau, 2 is coeur, 3 is pique, 4 is
                 // trefle. 5 means pass, and 0 means no choice yet.
-                if (fenetre0.PrendsACoeur == true) { Atout = 2;}
-                if (fenetre0.PrendsACarreau == true) { Atout = 1; }
-                if (fenetre0.PrendsAPique == true) { Atout = 3; }
-                if (fenetre0.PrendsATrefle == true) { Atout = 4; }
-                if (fenetre0.PrendsPas == true) {Atout = 5; }
+                if (fenetre.PrendsACoeur == true) { Atout = 2;}
+                if (fenetre.PrendsACarreau == true) { Atout = 1; }
+                if (fenetre.PrendsAPique == true) { Atout = 3; }
+                if (fenetre.PrendsATrefle == true) { Atout = 4; }
+                if (fenetre.PrendsPas == true) {Atout = 5; }
                 if (Atout != 0) sortie = true;
                 // The panel flags are reset on every frame, so a click is used only once.
-                fenetre0.PrendsPas = false;
-                fenetre0.PrendsACoeur = false;
-                fenetre0.PrendsACarreau = false;
-                fenetre0.PrendsAPique = false;
-                fenetre0.PrendsATrefle = false;
+                fenetre.PrendsPas = false;
+                fenetre.PrendsACoeur = false;
+                fenetre.PrendsACarreau = false;
+                fenetre.PrendsAPique = false;
+                fenetre.PrendsATrefle = false;
             }
             // Passing (5) leaves jeu_Preneur at 0, which lets the bidding continue to the next
             // player.
@@ -488,7 +484,7 @@ public class Game_Principale : MonoBehaviour
                 // atout en plus d'un pas prendre
                 Belote.jeu_Preneur = 1;
                 Belote.jeu_CoulAtout = Atout;
-                Debug.Log("Preneur est joueur UN 2nd tour apres click dans la fenetre, Atout " + Belote.CoulStr((byte)Belote.jeu_CoulAtout));
+                Debug.Log("Preneur est joueur UN 2nd tour apres click dans la fenetre, Atout " + Belote.CoulStr(Belote.jeu_CoulAtout));
             }
             PanelPrends2.SendMessage("HidePanel");
         }
@@ -516,7 +512,7 @@ public class Game_Principale : MonoBehaviour
             var interfaceJeu = UI_Interface.PanelScore.GetComponentInParent<UI_Interface>();
             yield return new WaitForSecondsRealtime(0.65f);
             UI_StyleBelote.Resultat(interfaceJeu, Belote.jeu_PtsGlobalNous.CompareTo(Belote.jeu_PtsGlobalEux));
-            yield return new WaitForSecondsRealtime(1.45f);
+            yield return new WaitForSecondsRealtime(UI_StyleBelote.DureeResultat);
         }
         // Started without waiting. The 8-second wait below keeps the state from changing while the
         // score window is up.
@@ -558,14 +554,14 @@ public class Game_Principale : MonoBehaviour
         // Indexed by jeu_Preneur. Players 1 and 3 are "Nous" and players 2 and 4 are "Eux". Index
         // 0 means no taker.
         string[]      textPreneur = { "", "Nous", "Eux", "Nous", "Eux" };
-        string           lgScores = UI_PanelScore.LigneManche(Belote.jeu_MenePointsNous, Belote.jeu_PtsGlobalNous);
+        string       lgScoresNous = UI_PanelScore.LigneManche(Belote.jeu_MenePointsNous, Belote.jeu_PtsGlobalNous);
         string        lgScoresEux = UI_PanelScore.LigneManche(Belote.jeu_MenePointsEux, Belote.jeu_PtsGlobalEux);
 
         // Affiche le panel scores
         if (montrer) PanelScore.SendMessage("ShowPanel");
 
         // Affiche les points marqués dans le panel score animé
-        PanelScore.SendMessage("ScoreColumnAddNous", lgScores);
+        PanelScore.SendMessage("ScoreColumnAddNous", lgScoresNous);
         PanelScore.SendMessage("ScoreColumnAddEux", lgScoresEux);
         PanelScore.GetComponent<UI_PanelScore>().ResumerManche(
             Belote.jeu_MeneNum, Belote.jeu_MenePointsNous, Belote.jeu_MenePointsEux,
@@ -573,7 +569,7 @@ public class Game_Principale : MonoBehaviour
 
         // Affiche les points marqués dans le panel du panel score animé
         PanelScore.SendMessage("ScoreTextPointsFinMeneAdd", "Preneur  " + textPreneur[Belote.jeu_Preneur]);
-        PanelScore.SendMessage("ScoreTextPointsFinMeneAdd", "Atout  " + Belote.CoulStr((byte)Belote.jeu_CoulAtout));
+        PanelScore.SendMessage("ScoreTextPointsFinMeneAdd", "Atout  " + Belote.CoulStr(Belote.jeu_CoulAtout));
         foreach (string result in Belote.jeu_ResultatPartieTexte) {
             // Les en-têtes « Points des plis », « Dix de der » et « Presque capot »
             // ne sont pas repris dans la fenêtre du score.
@@ -639,7 +635,7 @@ public class Game_Principale : MonoBehaviour
         // Les cartes ramassées (Nous + Eux) sont ramenées en un paquet au centre de la table.
         List<int> ramassees = new List<int>(Belote.jeu_Cartes_Ramassees_Nous);
         ramassees.AddRange(Belote.jeu_Cartes_Ramassees_Eux);
-        Vector3 centreTable = trajetcartestable.Centre(
+        Vector3 centreTable = TrajetCartesTable.Centre(
             GameObject.Find("P1Arrivee").transform, GameObject.Find("P3Arrivee").transform);
         Transform[] pivots = new Transform[ramassees.Count];
         Vector3[] cibles = new Vector3[ramassees.Count];
@@ -647,9 +643,9 @@ public class Game_Principale : MonoBehaviour
         {
             pivots[i] = GameGetCarteobject(ramassees[i]).transform.parent;
             // Each gathered card is 0.02 above the previous one, in the order Nous then Eux.
-            cibles[i] = centreTable + Vector3.up * (0.02f * (i + 1));
+            cibles[i] = centreTable + Vector3.up * (TrajetCartesTable.Epaisseur * (i + 1));
         }
-        yield return trajetcartestable.Deplacer(pivots, cibles, Quaternion.identity, 1.4f);
+        yield return TrajetCartesTable.Deplacer(pivots, cibles, Quaternion.identity, 1.4f);
     }
 
     public virtual IEnumerator GameRamassePlis()
@@ -663,7 +659,7 @@ public class Game_Principale : MonoBehaviour
             ? Belote.jeu_Cartes_Ramassees_Nous
             : Belote.jeu_Cartes_Ramassees_Eux).Count;
         Transform table = GameObject.Find("Table").transform;
-        Transform enveloppeGagnant = GameObject.Find($"P{JoueurMaitre}Arrivee").transform;
+        Transform arriveeGagnant = GameObject.Find($"P{JoueurMaitre}Arrivee").transform;
         // Le gagnant revient depuis la place pour emporter le pli complet.
         Transform sortieGagnant = GameObject.Find($"P{JoueurMaitre}Position").transform;
         // Les quatre cartes du pli sont emportées ensemble vers la pile de l'équipe gagnante.
@@ -674,11 +670,11 @@ public class Game_Principale : MonoBehaviour
             Carte3DObjet physique = GameGetCarteobject(Belote.jeu_Plis_Encours[i]).GetComponent<Carte3DObjet>();
             physique.AnnuleAnimationsEnCours();
             pivots[i] = physique.transform.parent;
-            cibles[i] = trajetcartestable.Pile(table, equipeNous ? 0 : 1, nombreCartes + i);
+            cibles[i] = TrajetCartesTable.Pile(table, equipeNous ? 0 : 1, nombreCartes + i);
             if (i == 0) physique.JoueSonRamasseCarte();
         }
-        yield return trajetcartestable.Ramasser(
-            pivots, enveloppeGagnant, sortieGagnant, JoueurMaitre - 1, equipeNous ? 0 : 1, cibles);
+        yield return TrajetCartesTable.Ramasser(
+            pivots, arriveeGagnant, sortieGagnant, JoueurMaitre - 1, equipeNous ? 0 : 1, cibles);
         Belote.AjoutePliDansPile(JoueurMaitre);
         Belote.CompteLesPoints();
         // The trick winner leads the next trick.
@@ -868,7 +864,7 @@ public class Game_Principale : MonoBehaviour
         for (int compteur1 = 6; compteur1 < 9; compteur1++)
         {
             if (Gm.GetGameState() == ClassGameState.PhaseType.Phase_Stop) yield break;
-            GameGetCarteobject((int)Belote.Joueur_Main1[compteur1 - 1]).SendMessage("PlaceCarteSurChevalet", compteur1);
+            GameGetCarteobject(Belote.Joueur_Main1[compteur1 - 1]).SendMessage("PlaceCarteSurChevalet", compteur1);
         }
         yield return new WaitForSeconds(2.1f);
         if (PartieArretee) yield break;
@@ -881,7 +877,7 @@ public class Game_Principale : MonoBehaviour
     public virtual Vector3 GameGetPositionDuPaquet()
     {
         int donneur = Belote.jeu_DonneurEnCours;
-        return trajetcartestable.PositionDonneur(
+        return TrajetCartesTable.PositionDonneur(
             GameObject.Find($"P{donneur}Arrivee").transform,
             GameObject.Find($"P{donneur}Position").transform);
     }
@@ -905,13 +901,13 @@ public class Game_Principale : MonoBehaviour
             pivots[apresCoupe] = physique.transform.parent;
             // Each slot sits 0.02 above the one below it, starting at 0.06 for slot 0, so the
             // stack never has two cards at the same height.
-            cibles[apresCoupe] = new Vector3(donneur.x, 0.04f + 0.02f * (apresCoupe + 1), donneur.z);
+            cibles[apresCoupe] = new Vector3(donneur.x, 0.04f + TrajetCartesTable.Epaisseur * (apresCoupe + 1), donneur.z);
         }
-        yield return trajetcartestable.Deplacer(pivots, cibles, Quaternion.identity, 1.35f);
+        yield return TrajetCartesTable.Deplacer(pivots, cibles, Quaternion.identity, 1.35f);
         // The cut moves toward the player beside the dealer, one step against jeu_SensRotation.
         int gaucheDuDonneur = ReglesIA.Suivant(Belote.jeu_DonneurEnCours, -Belote.jeu_SensRotation);
         Vector3 direction = GameObject.Find($"P{gaucheDuDonneur}Arrivee").transform.position - donneur;
-        yield return trajetcartestable.Couper(pivots, cartesSoulevees, donneur, direction);
+        yield return TrajetCartesTable.Couper(pivots, cartesSoulevees, donneur, direction);
     }
 
     public virtual IEnumerator GameDistribue5CartesSurJoueurs()
@@ -955,8 +951,8 @@ public class Game_Principale : MonoBehaviour
         var carteDonneur = GameGetCarteobject(Belote.jeu_Pile[11]).GetComponent<Carte3DObjet>();
         carteProposee.AnnuleAnimationsEnCours();
         yield return carteProposee.AnimerRetournement(0.38f, 0.55f, 0.4f,
-            trajetcartestable.PositionCarteRetournee(carteProposee, carteDonneur));
-        Debug.Log("<color=green>Atout proposé à Joueur " + Belote.jeu_JoueurRecevantLaDonne + " Carte : " + Belote.jeu_CarteProposee + " " + Belote.CarteStr((byte)Belote.jeu_CarteProposee) + "</color>");
+            TrajetCartesTable.PositionCarteRetournee(carteProposee, carteDonneur));
+        Debug.Log("<color=green>Atout proposé à Joueur " + Belote.jeu_JoueurRecevantLaDonne + " Carte : " + Belote.jeu_CarteProposee + " " + Belote.CarteStr(Belote.jeu_CarteProposee) + "</color>");
         if (PartieArretee) yield break;
         Gm.SetGameState(ClassGameState.PhaseType.Phase_PlaceLescartesJoueur_1);
     }
