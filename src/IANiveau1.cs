@@ -21,9 +21,7 @@ public static class IANiveau1
     public static int GetCarteAjouer(int Joueur)
     {
 
-        int CarteJoue = -1;
-
-        CarteJoue = ChoixMeilleureCarte(Joueur);
+        int CarteJoue = ChoixMeilleureCarte(Joueur);
 
         // A result of 0 or -1 from the advanced choice means no card was picked, so the fallback
         // is used.
@@ -51,35 +49,34 @@ public static class IANiveau1
     public static int ChoixCarteValideParDefaut(int Joueur)
     {
         // retour du choix de la carte 
-        List<int> mainJoueurCarteST = new List<int>();
         // Uses the full hand, not only playable cards, because Testjoueur takes a hand index.
-        mainJoueurCarteST = Belote.RenvoieTableauMain(Joueur);
+        List<int> mainJoueurCarteST = Belote.RenvoieTableauMain(Joueur);
 
         int CarteChoisieLocale = 0;
         string Reponse = "";
         string message = "";
         message += "- Ai _ GetcarteParDefaut \n";
 
-        for (int ThreadIDChoixCarte = 0; ThreadIDChoixCarte < mainJoueurCarteST.Count; ThreadIDChoixCarte++)
+        for (int IndexCarte = 0; IndexCarte < mainJoueurCarteST.Count; IndexCarte++)
         {//Début de la boucle si le joueur peux jouer carte code TEST PAR TEST
-            Reponse = Belote.Testjoueur(Joueur, ThreadIDChoixCarte);
+            Reponse = Belote.Testjoueur(Joueur, IndexCarte);
             // An empty answer from Testjoueur means the card at that index may be played.
             if (Reponse == "")
             {
                 // Carte jouable
 
-                CarteChoisieLocale = (int)(mainJoueurCarteST[ThreadIDChoixCarte]);
+                CarteChoisieLocale = mainJoueurCarteST[IndexCarte];
 
 
-                message += "TEST JOUEUR_ Carte jouable : " + Belote.CarteStr((byte)mainJoueurCarteST[ThreadIDChoixCarte]) + " " + Reponse + "\n"; ;
+                message += "TEST JOUEUR_ Carte jouable : " + Belote.CarteStr(mainJoueurCarteST[IndexCarte]) + " " + Reponse + "\n"; ;
 
             }
             else
             {
-                message += "TEST JOUEUR_ Carte non jouable: " + Belote.CarteStr((byte)mainJoueurCarteST[ThreadIDChoixCarte]) + " " + Reponse + "\n"; ;
+                message += "TEST JOUEUR_ Carte non jouable: " + Belote.CarteStr(mainJoueurCarteST[IndexCarte]) + " " + Reponse + "\n"; ;
             } // fin de if (Reponse == "")
         } // Fin de la boucle for
-        message += "Ai _ GetcarteParDefaut Choisie " + Belote.CarteStr((byte)CarteChoisieLocale) + "\n";
+        message += "Ai _ GetcarteParDefaut Choisie " + Belote.CarteStr(CarteChoisieLocale) + "\n";
         UnityEngine.Debug.Log("<color=white>" + message + "</color>");
         return CarteChoisieLocale;
     } // Fin de ChoixCarteValideParDefaut
@@ -92,22 +89,18 @@ public static class IANiveau1
           string AnalyseAvanceeContenu = "";
         List<int> mainJoueurCarteMT = Belote.RenvoieTableauMain_UniquementCartesJouables(Joueur);
         int Atout = Belote.jeu_CoulAtout;
-        // The three results are discarded; these calls only matter for any side effects they have.
-        Belote.Numero_Carte_Valeur_Dans_Main(mainJoueurCarteMT, Atout, 20);
-        Belote.Numero_Carte_Valeur_Dans_Main(mainJoueurCarteMT, Atout, 14);
-        Belote.Numero_Carte_Valeur_Dans_Main(mainJoueurCarteMT, Atout, 11);
         int Coup = Belote.jeu_Coup;
-        int CarteRetour = 0;
+        int CouleurDemandee = 0;
         // Suit 0 here means any non-trump suit; the suit of that card and the strongest card in it
         // serve for signalling the partner later.
         int CarteRetourAppelAs = Belote.Numero_Carte_Valeur_Dans_Main(mainJoueurCarteMT, 0, 11);
-        int AppelEnIntegralitee = Belote.CarteCoul(CarteRetourAppelAs);
-        int CarteRetourAppel = Belote.Numero_Carte_DePlusValeur_Max_Dans_Main(mainJoueurCarteMT, AppelEnIntegralitee, 4);
+        int CouleurAppel = Belote.CarteCoul(CarteRetourAppelAs);
+        int CarteRetourAppel = Belote.Numero_Carte_DePlusValeur_Max_Dans_Main(mainJoueurCarteMT, CouleurAppel, 4);
         int JoueurPreneur = Belote.jeu_Preneur;
-        bool MonProgrammeCrois = false;         bool MonProgrammeCroisHorsAtout = false;         bool MonProgrammeAtoutMAttre = false;
-        int CoulCarteCoupee = -1;         bool MainAAtout = false;
+        bool AtoutsDehors = false;         bool MaitreHorsAtoutEnMain = false;         bool AtoutMaitreEnMain = false;
+        int CarteMaitreDemandee = -1;         bool MainAAtout = false;
         int Partenaire = Belote.Partenaire(Joueur);
-        bool CoupePHK = false;
+        bool AdversaireACoupe = false;
         int JoueurEnnemy1 = 0;
         int JoueurEnnemy2 = 0;
         // Finds who cut and is winning the trick so far, to spot an opponent trumping.
@@ -136,14 +129,14 @@ public static class IANiveau1
         if (JoueurAMonEncontre == JoueurEnnemy1 || JoueurAMonEncontre == JoueurEnnemy2)
         {
 
-            CoupePHK = true; // un de nos ennemi peux pisser sur nous
+            AdversaireACoupe = true; // un de nos ennemi peux pisser sur nous
         }
-        bool JoueurMaitre = false;         if (Belote.JoueurMaitrePlis() == Partenaire)
-            JoueurMaitre = true;
+        bool PartenaireMaitre = false;         if (Belote.JoueurMaitrePlis() == Partenaire)
+            PartenaireMaitre = true;
         if (Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, Atout) > 0)
-            MonProgrammeAtoutMAttre = true;         if (Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, 0) > 0)
-            MonProgrammeCroisHorsAtout = true;         if (Belote.AtoutsEncoreDehors(Joueur) > 0)
-            MonProgrammeCrois = true;
+            AtoutMaitreEnMain = true;         if (Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, 0) > 0)
+            MaitreHorsAtoutEnMain = true;         if (Belote.AtoutsEncoreDehors(Joueur) > 0)
+            AtoutsDehors = true;
         // Both opponent flags must be set for the pair to be treated as out of trump.
         if (Belote.jeu_Analyse_JoueurAplusAtout[JoueurEnnemy1] && Belote.jeu_Analyse_JoueurAplusAtout[JoueurEnnemy2])
         {
@@ -154,16 +147,16 @@ public static class IANiveau1
         // card in it.
         if (Coup > 1)
         {
-            CarteRetour = Belote.CarteCoul((byte)Belote.jeu_Carte_PremierePosee);
-            TestCoulpourFournir = Belote.MainACoul(Joueur, CarteRetour);
-            CoulCarteCoupee = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, CarteRetour);
+            CouleurDemandee = Belote.CarteCoul(Belote.jeu_Carte_PremierePosee);
+            TestCoulpourFournir = Belote.MainACoul(Joueur, CouleurDemandee);
+            CarteMaitreDemandee = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, CouleurDemandee);
         } // fin de if (Coup > 1)
 
         AnalyseAvanceeContenu += "Point de situation avant réflexion du joueur : " + Joueur + ""; ;
         AnalyseAvanceeContenu += "Atouts encore dehors pour joueur : " + Belote.AtoutsEncoreDehors(Joueur) + " Coup: " + Coup + " </color>\n ";
-        AnalyseAvanceeContenu += "Partenaire maitre ? : " + JoueurMaitre + "\n ";
+        AnalyseAvanceeContenu += "Partenaire maitre ? : " + PartenaireMaitre + "\n ";
         AnalyseAvanceeContenu += "Joueur qui est maitre  : " + Belote.JoueurMaitrePlis() + "\n ";
-        AnalyseAvanceeContenu += "Opposants ont coupé ? : " + CoupePHK + "\n ";
+        AnalyseAvanceeContenu += "Opposants ont coupé ? : " + AdversaireACoupe + "\n ";
         AnalyseAvanceeContenu += "QQun à coupé et est maitre ? : Joueur numéro : " + JoueurAMonEncontre + "\n ";
         AnalyseAvanceeContenu += "Joueur 1 fournit a plus d'atout : " + Belote.jeu_Analyse_JoueurAplusAtout[1] + "\n";
         AnalyseAvanceeContenu += "Joueur 2 fournit a plus d'atout : " + Belote.jeu_Analyse_JoueurAplusAtout[2] + "\n";
@@ -180,7 +173,7 @@ public static class IANiveau1
             AnalyseAvanceeContenu += "- Ai _ Reflechis dans le cadre du premier coup\n";
             if (Joueur == JoueurPreneur || Partenaire == JoueurPreneur)
             {
-                if (MonProgrammeAtoutMAttre && MonProgrammeCrois)
+                if (AtoutMaitreEnMain && AtoutsDehors)
                 {
                     if (!OpposantsSansAtout)
                     {
@@ -191,8 +184,8 @@ public static class IANiveau1
                     {
                         AnalyseAvanceeContenu += "- Ai _ Décision : Preneur ne joue pas un atout maitre opposant n'en ont plus\n";
                     }
-                } // fin de if (MonProgrammeAtoutMAttre ... )
-                if (LaCarteChoisie == 0 && MonProgrammeCrois && !OpposantsSansAtout)
+                } // fin de if (AtoutMaitreEnMain ... )
+                if (LaCarteChoisie == 0 && AtoutsDehors && !OpposantsSansAtout)
                 {
                     AnalyseAvanceeContenu += "- Ai _ Décision : Preneur Joue une carte non maitre à l'atout\n";
                     LaCarteChoisie = Belote.Numero_Carte_DePlusFaibleValeur_Dans_Main(mainJoueurCarteMT, Atout);
@@ -212,9 +205,9 @@ public static class IANiveau1
                         LaCarteChoisie = -1;
                     } // fin de if (Belote.CartePts(LaCarteChoisie) > 4 && Belote.CartePts(LaCarteChoisie) < 14)
 
-                } // fin de if (LaCarteChoisie == 0 && MonProgrammeCrois && !OpposantsSansAtout)
+                } // fin de if (LaCarteChoisie == 0 && AtoutsDehors && !OpposantsSansAtout)
 
-                if (MonProgrammeCroisHorsAtout && LaCarteChoisie <= 0)
+                if (MaitreHorsAtoutEnMain && LaCarteChoisie <= 0)
                 {
                     AnalyseAvanceeContenu += "- Ai _ Décision : Preneur Joue une carte maitre non atout\n";
                     LaCarteChoisie = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, 0);
@@ -229,13 +222,13 @@ public static class IANiveau1
                     {
                         if (LaCarteChoisie == -1) AnalyseAvanceeContenu += "- Ai _  Constat : Pas de carte maitre  maitre trouvee";
                     }
-                } // fin de if (MonProgrammeCroisHorsAtout && LaCarteChoisie <= 0)
+                } // fin de if (MaitreHorsAtoutEnMain && LaCarteChoisie <= 0)
             } // fin de if (Joueur == JoueurPreneur ||  Partenaire == JoueurPreneur)
 
             // Defenders leading only try a boss side card.
             if (Joueur != JoueurPreneur && Partenaire != JoueurPreneur && LaCarteChoisie <= 0)
             {
-                if (MonProgrammeCroisHorsAtout)
+                if (MaitreHorsAtoutEnMain)
                 {
                     AnalyseAvanceeContenu += "- Ai _ Décision : Preneur Joue une carte maitre non atout\n";
                     LaCarteChoisie = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, 0);
@@ -243,7 +236,7 @@ public static class IANiveau1
                     {
                         AnalyseAvanceeContenu += "- Ai _  Constat : Pas de carte atout non maitre trouvee par le preneur\n";
                     } // fin de if (LaCarteChoisie == -1)
-                } // fin de if (MonProgrammeCroisHorsAtout)
+                } // fin de if (MaitreHorsAtoutEnMain)
             } // fin de if (Joueur != JoueurPreneur && Partenaire != JoueurPreneur && LaCarteChoisie <= 0)
 
             // Falls back to a low card in the suit the partner signalled, if held.
@@ -270,27 +263,27 @@ public static class IANiveau1
         if (Coup > 1)
         {
             AnalyseAvanceeContenu += "- Ai _ Reflechis dans le cadre du deuxième, troisième, et (quatrième coup modifiable)\n";
-            if (CoulCarteCoupee > 0)
+            if (CarteMaitreDemandee > 0)
             {
                 AnalyseAvanceeContenu += "- Ai _  Constat : Je possede une carte maitre à la couleur demandée\n";
-                if (!CoupePHK)
+                if (!AdversaireACoupe)
                 {
-                    LaCarteChoisie = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, CarteRetour);
+                    LaCarteChoisie = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, CouleurDemandee);
                     AnalyseAvanceeContenu += "- Ai _  Décision : Pas coupé donc joue une carte maitre à la couleur demandée\n";
                 }
                 else
                 {
                     AnalyseAvanceeContenu += "- Ai _  Décision : Ne joue pas une carte maitre à la couleur demandée car elle a été coupée\n";
-                    LaCarteChoisie = Belote.Numero_Carte_DePlusFaibleValeur_Dans_Main(mainJoueurCarteMT, CarteRetour);
-                } // fin de if (!CoupePHK)
-            } // fin de if (CoulCarteCoupee > 0)
-            if (CoulCarteCoupee <= 0)
+                    LaCarteChoisie = Belote.Numero_Carte_DePlusFaibleValeur_Dans_Main(mainJoueurCarteMT, CouleurDemandee);
+                } // fin de if (!AdversaireACoupe)
+            } // fin de if (CarteMaitreDemandee > 0)
+            if (CarteMaitreDemandee <= 0)
             {
                 AnalyseAvanceeContenu += "- Ai _  Constat : Je ne possede pas de carte maitre à la couleur demandée\n";
                 if (TestCoulpourFournir)
                 {
                     AnalyseAvanceeContenu += "- Ai _  Constat : Mais je peux fournir  à la couleur demandée\n";
-                    LaCarteChoisie = Belote.Numero_Carte_DePlusFaibleValeur_Dans_Main(mainJoueurCarteMT, CarteRetour);
+                    LaCarteChoisie = Belote.Numero_Carte_DePlusFaibleValeur_Dans_Main(mainJoueurCarteMT, CouleurDemandee);
                     AnalyseAvanceeContenu += "- Ai _ Décision : Joue une carte de faible valeur à la couleur demandée\n";
                 } // fin de if (TestCoulpourFournir)
                 if (!TestCoulpourFournir)
@@ -299,25 +292,25 @@ public static class IANiveau1
                     AnalyseAvanceeContenu += "- Ai _  Constat : Et je ne peux pas fournir  à la couleur demandée\n";
                     // Overtrumps only with a boss trump when an opponent has cut; otherwise trumps
                     // low unless the partner is already winning.
-                    if (MonProgrammeAtoutMAttre && CoupePHK)
+                    if (AtoutMaitreEnMain && AdversaireACoupe)
                     {
                         AnalyseAvanceeContenu += "- Ai _  Decision : Mais j'ai de l'atout apparement c'est coupé je monte\n";
                         LaCarteChoisie = Belote.Numero_Carte_Maitre_Dans_Main(mainJoueurCarteMT, Atout);
                     }
-                    else if (MainAAtout && !JoueurMaitre)
+                    else if (MainAAtout && !PartenaireMaitre)
                     {
                         AnalyseAvanceeContenu += "- Ai _  Decision : Mais j'ai de l'atout non maitre et je coupe ou pisse\n";
                         LaCarteChoisie = Belote.Numero_Carte_DePlusFaibleValeur_Dans_Main(mainJoueurCarteMT, Atout);
-                    } // fin de if (MonProgrammeAtoutMAttre && CoupePHK ... )
+                    } // fin de if (AtoutMaitreEnMain && AdversaireACoupe ... )
 
                     // Discards only when unable or not needing to trump; when the partner wins, a
                     // discard or a signalling card is given.
-                    if (!MainAAtout || JoueurMaitre)
+                    if (!MainAAtout || PartenaireMaitre)
                     {
                         AnalyseAvanceeContenu += "- Ai _  Constat : Je ne peux pas couper\n";
-                        int CarteID = Belote.Numero_Carte_A_Defausser_A_Autre_Couleur_SurPartenaire(mainJoueurCarteMT, CarteRetour, Coup);
+                        int CarteID = Belote.Numero_Carte_A_Defausser_A_Autre_Couleur_SurPartenaire(mainJoueurCarteMT, CouleurDemandee, Coup);
                         AnalyseAvanceeContenu += "- Ai _  Constat : Je voudrais bien me defausser du " + Belote.CarteStr(CarteID) + "\n"; ;
-                        if (JoueurMaitre && CarteID > 0)
+                        if (PartenaireMaitre && CarteID > 0)
                         {
                             LaCarteChoisie = CarteID;
                             AnalyseAvanceeContenu += "- Ai _ Décision : Partenaire MAITRE et peux pas fournir je me defausse de " + Belote.CarteStr(CarteID) + "\n";
@@ -325,11 +318,9 @@ public static class IANiveau1
                         else
                         {
                             AnalyseAvanceeContenu += "- Ai _ Constat : Partenaire PAS maitre, pas  de defausse, je ne peux pas fournir je joue une carte de faible valeur non atout, mais je choisis pas là \n";
-                            if (JoueurMaitre && CarteRetourAppelAs > 0 && CarteRetourAppel > 0)
+                            if (PartenaireMaitre && CarteRetourAppelAs > 0 && CarteRetourAppel > 0)
                             {
-                                AnalyseAvanceeContenu += "- Ai _ Décision : Joueur fait un Appel a " + Belote.CoulStr(AppelEnIntegralitee) + "\n";
-                                int CarteID1 = CarteRetourAppel;
-                                Belote.CarteCoul(CarteID1);
+                                AnalyseAvanceeContenu += "- Ai _ Décision : Joueur fait un Appel a " + Belote.CoulStr(CouleurAppel) + "\n";
                                 LaCarteChoisie = CarteRetourAppel;
                             }
                             else
@@ -337,7 +328,7 @@ public static class IANiveau1
                                 AnalyseAvanceeContenu += "- Ai _ Constat : Partenaire pas maitre ou pas d'As ou carte  pour faire appel\n";
                             }
                         } // fin de if   (Belote.JoueurMaitrePlis() ==  Partenaire && CarteID > 0)
-                    } // fin de if (!MainAAtout || JoueurMaitre)
+                    } // fin de if (!MainAAtout || PartenaireMaitre)
                     // Any branch that picked nothing ends on the lowest non-trump card.
                     if (LaCarteChoisie <= 0)
                     {
@@ -345,39 +336,39 @@ public static class IANiveau1
                         AnalyseAvanceeContenu += "- Ai _ Décision : Joueur pas de carte pour fournir, peut pas couper, joue une carte de faible valeur\n";
                     } // fin de if (LaCarteChoisie <= 0)
                 } // fin de if (!TestCoulpourFournir)
-            } // fin de if (CoulCarteCoupee <= 0)
+            } // fin de if (CarteMaitreDemandee <= 0)
         } // fin de if (Coup > 1)
 
 
         // Last to play, these rules overwrite the earlier choice.
         if (Coup == 4)
         {
-            if (CoulCarteCoupee > 0 && !CoupePHK)
+            if (CarteMaitreDemandee > 0 && !AdversaireACoupe)
             {
                 // With no opponent trump, plays the lowest card that still wins in the led suit.
-                LaCarteChoisie = Belote.Numero_Carte_Maitre_JusteAuDessus_Dans_Main(mainJoueurCarteMT, CarteRetour);
+                LaCarteChoisie = Belote.Numero_Carte_Maitre_JusteAuDessus_Dans_Main(mainJoueurCarteMT, CouleurDemandee);
                 AnalyseAvanceeContenu += "- Ai _ Nouvelle Décision : Joueur au quatrieme coup Joue une carte maitre Juste au dessus à la couleur demandée, impasse\n";
-            } // fin de if (CoulCarteCoupee > 0 && !CoupePHK)
+            } // fin de if (CarteMaitreDemandee > 0 && !AdversaireACoupe)
             // When the partner is winning and the hand can follow, a 10 in the led suit is played
             // instead of a card under 10 points, if the derived card id is neither passed, on the
             // table nor in hand.
-            if (JoueurMaitre && TestCoulpourFournir)
+            if (PartenaireMaitre && TestCoulpourFournir)
             {
                 if (Belote.CartePts(LaCarteChoisie) < 10)
                 {
-                    int CarteRetourDix = Belote.Numero_Carte_Valeur_Dans_Main(mainJoueurCarteMT, CarteRetour, 10);
+                    int CarteRetourDix = Belote.Numero_Carte_Valeur_Dans_Main(mainJoueurCarteMT, CouleurDemandee, 10);
                     // The card id for the test is taken as suit times 8.
-                    int DixCouleurPourLequelOnFerme = CarteRetour * 8;
-                    bool StatutDix = Belote.CarteEstPassee(DixCouleurPourLequelOnFerme) ||
-                                  Array.IndexOf(Belote.jeu_Plis_Encours, DixCouleurPourLequelOnFerme) >= 0 ||
-                                   Belote.RenvoieTableauMain(Joueur).Contains(DixCouleurPourLequelOnFerme);
-                    if (CarteRetourDix > 0 && StatutDix == false)
+                    int AsCouleurDemandee = CouleurDemandee * 8;
+                    bool AsConnu = Belote.CarteEstPassee(AsCouleurDemandee) ||
+                                  Array.IndexOf(Belote.jeu_Plis_Encours, AsCouleurDemandee) >= 0 ||
+                                   Belote.RenvoieTableauMain(Joueur).Contains(AsCouleurDemandee);
+                    if (CarteRetourDix > 0 && AsConnu == false)
                     {   // le dix n'est que deux carte une dans ma main ou en encours les deux autres code pour la couleur, je dvrais avoir les deux
                         LaCarteChoisie = CarteRetourDix;
                         AnalyseAvanceeContenu += "- Ai _ Fermeture sur partenaire : sauve le dix avant le retour de l'as\n";
-                    } // fin de if (CarteRetourDix > 0 && StatutDix == false)
+                    } // fin de if (CarteRetourDix > 0 && AsConnu == false)
                 } // fin de if (Belote.CartePts(LaCarteChoisie) < 10)
-            } // fin de if (JoueurMaitre && TestCoulpourFournir)
+            } // fin de if (PartenaireMaitre && TestCoulpourFournir)
         } // fin de if (Coup == 4)
 
         // The chosen card is cast to byte only for the log; the int is returned unchanged.

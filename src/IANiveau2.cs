@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Joueur automatique simple : niveau 2 ; joue seul sans réseau ni modification de Belote.cs.
+// Joueur automatique simple : niveau 2 ; joue seul, sans réseau.
 public static class IANiveau2
 {
     public static int Echantillons = 24, Graine = 20261025;
@@ -97,10 +97,10 @@ public static class IANiveau2
                 return legales;
             }
             if (!preneurAllie) {
-                List<int> coupeSure = legales.FindAll(delegate(int c) { return ReglesIA.Couleur(c) != e.Atout; });
+                List<int> horsAtout = legales.FindAll(delegate(int c) { return ReglesIA.Couleur(c) != e.Atout; });
                 // On defence the player leads a side suit when at least one suit has no known
                 // opponent ruff behind.
-                if (coupeSure.Exists(delegate(int c) { return !CoupeAdverseConnue(e, distribution, ReglesIA.Couleur(c), 3); })) return coupeSure;
+                if (horsAtout.Exists(delegate(int c) { return !CoupeAdverseConnue(e, distribution, ReglesIA.Couleur(c), 3); })) return horsAtout;
             } else if (e.Main.Length >= 5 || atouts.Count >= 3) {
                 atouts.Sort(delegate(int a, int b) { return ReglesIA.Rang(a, e.Atout).CompareTo(ReglesIA.Rang(b, e.Atout)); });
                 int gros = atouts[atouts.Count - 1];
@@ -117,10 +117,10 @@ public static class IANiveau2
         if (maitre == 0 || couleurEntree == e.Atout) return legales;
         int maitreCarte = e.Pli[maitre - 1];
         int reste = 3 - pliJoue;
-        bool peutCouper = AdversairePeutBattreDerriere(e, distribution, maitreCarte, reste);
+        bool adversairePeutBattre = AdversairePeutBattreDerriere(e, distribution, maitreCarte, reste);
         // On defence, the top card of a suit (card number couleurEntree * 8) is played when it
         // wins, the suit is fresh and no known ruff follows.
-        if (!preneurAllie && (maitre != partenaire || peutCouper)
+        if (!preneurAllie && (maitre != partenaire || adversairePeutBattre)
             && !Array.Exists(e.Passees, delegate(int c) { return ReglesIA.Couleur(c) == couleurEntree; })
             && !CoupeAdverseConnue(e, distribution, couleurEntree, reste)) {
             int graal = couleurEntree * 8;
@@ -128,7 +128,7 @@ public static class IANiveau2
         }
         // With the partner winning but beatable and the player void, a low discard or a trump is
         // kept.
-        if (maitre == partenaire && peutCouper && !ReglesIA.ACouleur(e.Main, couleurEntree)
+        if (maitre == partenaire && adversairePeutBattre && !ReglesIA.ACouleur(e.Main, couleurEntree)
             && legales.Exists(delegate(int c) { return ReglesIA.Couleur(c) != e.Atout && ReglesIA.Points(c, e.Atout) <= 4; })) {
             return legales.FindAll(delegate(int c) { return ReglesIA.Couleur(c) == e.Atout || ReglesIA.Points(c, e.Atout) <= 4; });
         }
@@ -257,7 +257,7 @@ public static class IANiveau2
         int[] pliProvisoire = (int[])e.Pli.Clone(); pliProvisoire[e.Joueur - 1] = carte;
         int maitreProvisoire = ReglesIA.Maitre(pliProvisoire, e.Premier, e.Atout);
         bool equipeGagne = ReglesIA.Equipe(maitreProvisoire) == ReglesIA.Equipe(e.Joueur);
-        bool tousOnjoue = equipeGagne;
+        bool gainAssure = equipeGagne;
         // For each opponent still to play, any unseen card it may hold that beats the trick spoils
         // a sure win.
         for (int restant = jouees + 1, siege = ReglesIA.Suivant(e.Joueur, e.Sens); restant < 4; restant++, siege = ReglesIA.Suivant(siege, e.Sens)) {
@@ -266,11 +266,11 @@ public static class IANiveau2
                 if (connue[c]) continue;
                 if (e.Absences != null && e.Absences[siege, ReglesIA.Couleur(c)]) continue;
                 if (!ReglesIA.Bat(c, pliProvisoire[maitreProvisoire - 1], ReglesIA.Couleur(e.Premier), e.Atout)) continue;
-                tousOnjoue = false;
+                gainAssure = false;
             }
         }
         // A sure win pays well; a trick the team may lose costs double the kept value.
-        double valeurPli = tousOnjoue ? 30 + points * 2 - bonus : (equipeGagne ? 8 - bonus : -bonus * 2);
+        double valeurPli = gainAssure ? 30 + points * 2 - bonus : (equipeGagne ? 8 - bonus : -bonus * 2);
         if (ReglesIA.Maitre(e.Pli, e.Premier, e.Atout) == ReglesIA.Partenaire(e.Joueur) && couleur != e.Atout && couleur != ReglesIA.Couleur(e.Premier) && points <= 4) {
             foreach (int mm in e.Main) if (mm != carte && ReglesIA.Couleur(mm) == couleur && ReglesIA.Valeur(mm) == 8) { valeurPli += 4; break; }
         }
@@ -850,12 +850,11 @@ public static class IANiveau2
             int index = Mains[Joueur].IndexOf(carte);
             if (index < 0 || Pli[Joueur - 1] != 0) { throw new InvalidOperationException("Simulation N2 : pose incohérente."); }
             CoupSauve s = new CoupSauve(this, carte, index);
-            int couleur = ReglesIA.Couleur(carte), equipe = ReglesIA.Partenaire(Joueur);
-            // The variable named equipe holds the partner seat: leading the suit the partner
-            // called clears that call, and a small discard under the partner's winning card
-            // records a call.
-            if (NombrePli == 0) { Premier = carte; if (Appels[equipe] == couleur) Appels[equipe] = 0; }
-            else if (couleur != Atout && couleur != ReglesIA.Couleur(Premier) && ReglesIA.Points(carte, Atout) <= 4 && ReglesIA.Maitre(Pli, Premier, Atout) == equipe) Appels[Joueur] = couleur;
+            int couleur = ReglesIA.Couleur(carte), partenaire = ReglesIA.Partenaire(Joueur);
+            // Leading the suit the partner called clears that call, and a small discard under the
+            // partner's winning card records a call.
+            if (NombrePli == 0) { Premier = carte; if (Appels[partenaire] == couleur) Appels[partenaire] = 0; }
+            else if (couleur != Atout && couleur != ReglesIA.Couleur(Premier) && ReglesIA.Points(carte, Atout) <= 4 && ReglesIA.Maitre(Pli, Premier, Atout) == partenaire) Appels[Joueur] = couleur;
             // Belote goes to the first player to play one of the trump 6 or 7 rank cards while
             // still holding the other.
             if (Belote == 0 && couleur == Atout && (ReglesIA.Valeur(carte) == 6 || ReglesIA.Valeur(carte) == 7)) { int cherche = (Atout - 1) * 8 + (ReglesIA.Valeur(carte) == 6 ? 7 : 6); if (Mains[Joueur].Contains(cherche)) Belote = Joueur; }
