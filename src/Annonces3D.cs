@@ -91,8 +91,8 @@ public sealed class Annonces3D : MonoBehaviour
 			// The older texture receivers are stopped and hidden so their tweens never play on top
 			// of the 3D announcements.
 			iTween.Stop(recepteur);
-			var lecteur = recepteur.GetComponent<Renderer>();
-			if (lecteur != null) lecteur.enabled = false;
+			var rendu = recepteur.GetComponent<Renderer>();
+			if (rendu != null) rendu.enabled = false;
 		}
 		for (var i = 0; i < 4; i++)
 		{
@@ -293,9 +293,9 @@ public sealed class Annonces3D : MonoBehaviour
 			// Stepping the angle by 2.399 rad (about the golden angle) spreads the sparks across
 			// the word width without clustering.
 			var rayon = Mathf.Sin(i * 2.399f + 0.4f) * larg * 0.47f;
-			var hauteus = 0.35f + Mathf.Cos(i * 1.7f) * 0.27f + progression * 0.12f;
+			var hauteurEtincelle = 0.35f + Mathf.Cos(i * 1.7f) * 0.27f + progression * 0.12f;
 			var particule = a.etincelles[i].transform;
-			particule.localPosition = new Vector3(rayon, hauteus, -0.19f);
+			particule.localPosition = new Vector3(rayon, hauteurEtincelle, -0.19f);
 			particule.localScale = Vector3.one * ((i % 2 == 0 ? 0.26f : 0.17f) * Mathf.Sin(progression * Mathf.PI));
 			particule.localRotation = Quaternion.Euler(0, 0, progression * 25f);
 			Lumineux(a.etincelles[i], couleur, visibilite * Mathf.Sin(progression * Mathf.PI), 1);

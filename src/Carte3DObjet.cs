@@ -41,9 +41,9 @@ public class Carte3DObjet : MonoBehaviour
 
 
 
-    public virtual void SetValeurcarte(int numJoueur)
+    public virtual void SetValeurcarte(int valeur)
     {
-        value = numJoueur;
+        value = valeur;
     }
 
     public virtual int RenvoieValeurCarte()
@@ -63,7 +63,6 @@ public class Carte3DObjet : MonoBehaviour
 
     public virtual void PlaceCarteSurChevaletNonUtilise(int pos)
     {
-        int nombre = Belote.Joueur_Main1.Count;
         GameObject chevalet = GameObject.Find("Chevalet");
         GameObject cible = this.transform.parent.gameObject;
 
@@ -77,7 +76,7 @@ public class Carte3DObjet : MonoBehaviour
         iTween.RotateTo(cible, iTween.Hash("rotation", rotation, "islocal", false, "time", 2));
         // The move time grows with the slot, 0.5 s per step, so higher slots take longer to arrive
         // and the cards settle one after another.
-        iTween.MoveTo(cible, iTween.Hash("position", pos3d, "movetopath", true, "islocal", true, "time", (0.5f * (float)pos)));
+        iTween.MoveTo(cible, iTween.Hash("position", pos3d, "movetopath", true, "islocal", true, "time", (0.5f * pos)));
     }
 
 
@@ -118,14 +117,13 @@ public class Carte3DObjet : MonoBehaviour
     public virtual void DistribueCarte(int numJoueur)
     {
         //- Get Joueur position (:) gObjJoueur<i>Pos
-        Vector3 tmpPos = transform.position;
         //- Get Joueur main correspondant
         GameObject _posJoueur = null;
         // The card count already in the target hand spreads dealt cards: each earlier card moves
         // the target 1 unit in x, and every 5 cards lift it 1 unit in y. With 7 cards already
         // dealt the offset is (7, 1, 0).
-        int main = Belote.RenvoieTableauMain(numJoueur).Count;
-        int main2 = (main / 5);
+        int cartesEnMain = Belote.RenvoieTableauMain(numJoueur).Count;
+        int etages = (cartesEnMain / 5);
         // Only players 1 to 4 have a position; any other number leaves _posJoueur null and the
         // lookup below fails.
         if (numJoueur == 1) { _posJoueur = GameObject.Find("P1Position"); }
@@ -134,8 +132,8 @@ public class Carte3DObjet : MonoBehaviour
         if (numJoueur == 4) { _posJoueur = GameObject.Find("P4Position"); }
 
         Vector3 tmpGPos = new Vector3(
-                          _posJoueur.transform.position.x + main,
-                          _posJoueur.transform.position.y + main2,
+                          _posJoueur.transform.position.x + cartesEnMain,
+                          _posJoueur.transform.position.y + etages,
                           _posJoueur.transform.position.z
                          );
 
@@ -151,8 +149,6 @@ public class Carte3DObjet : MonoBehaviour
 
     public virtual IEnumerator DeplaceCartesAdversaireSurEmplacementStockage(int numJoueur)
     {
-        Vector3 tmpPos = this.transform.position;
-
          GameObject CibleDest = null;
 
         if (numJoueur == 2) CibleDest = GameObject.Find("P2PositionStockage");
@@ -163,7 +159,7 @@ public class Carte3DObjet : MonoBehaviour
         // storage.
         yield return new WaitForSeconds(1.0f);
 
-        Vector3 destination = new Vector3(CibleDest.transform.position.x, CibleDest.transform.position.y, CibleDest.transform.position.z);
+        Vector3 destination = CibleDest.transform.position;
         if (numJoueur != 1) PositioneCarte(destination);
     }
 
@@ -553,8 +549,6 @@ public class Carte3DObjet : MonoBehaviour
 
     public virtual void RetourneCarteFaceVersLeHaut()
     {
-        GameObject cible = GameObject.Find("Table");
-
         Vector3 rotation = new Vector3(0, 0, 180);
         iTween.RotateTo(CarteObjet, iTween.Hash("rotation", rotation, "time", 2, "delay", 1));
     }

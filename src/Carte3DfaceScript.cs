@@ -18,8 +18,7 @@ public class Carte3DfaceScript : MonoBehaviour
 		//Couleur
 		int Mul = 0;
 		// Cards are numbered 1 to 32 in blocks of 8, so (num - 1) / 8 + 1 gives the block 1 to 4.
-		// The integer division already truncates, so the rounding changes nothing.
-		int MulY = (int) Mathf.Round((float) ((num - 1 )/8 + 1));
+		int MulY = (num - 1 )/8 + 1;
 	
 		// Blocks 1, 2 and 3 map to atlas rows 3, 2 and 1, and block 4 maps to row 4. A value
 		// outside 1 to 32 leaves Mul at 0.
@@ -54,7 +53,7 @@ public class Carte3DfaceScript : MonoBehaviour
 			Mult = -1;
 		}
 		int GrdY = Mul;
-		int Grdx = (int) Mult ;
+		int Grdx = Mult ;
 
 		rend = GetComponent<Renderer>();
 		// Example with the default Offy values: card 9 gives row 2 and column 5, so offset =

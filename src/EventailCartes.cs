@@ -13,7 +13,7 @@ public static class EventailCartes
 		MeshFilter filtre = carte.GetComponent<MeshFilter>();
 		float largeur = filtre == null ? 2.2f
 			: filtre.sharedMesh.bounds.size.x * Mathf.Abs(carte.transform.lossyScale.x);
-		float epaisseur = filtre == null ? 3.6f
+		float longueur = filtre == null ? 3.6f
 			: filtre.sharedMesh.bounds.size.z * Mathf.Abs(carte.transform.lossyScale.z);
 		Quaternion plan = chevalet.rotation;
 		Vector3 droite = plan * Vector3.right;
@@ -30,13 +30,13 @@ public static class EventailCartes
 		float centre = 0;
 		// Average cosine over all slots, subtracted so the fan stays centred on the rack in depth.
 		for (int k = 0; k < nombre; k++) centre += Mathf.Cos((k - (nombre - 1) * 0.5f) * inclinaison) / nombre;
-		Vector3 origine = chevalet.position + plan * Vector3.forward * (epaisseur * 0.5f)
+		Vector3 origine = chevalet.position + plan * Vector3.forward * (longueur * 0.5f)
 			+ droite * (rayon * Mathf.Sin(ouverture))
 			+ versEcran * (rayon * (Mathf.Cos(ouverture) - centre));
-		float hauteur = filtre == null ? 0f : filtre.sharedMesh.bounds.size.y * Mathf.Abs(carte.transform.lossyScale.y);
+		float epaisseur = filtre == null ? 0f : filtre.sharedMesh.bounds.size.y * Mathf.Abs(carte.transform.lossyScale.y);
 		// Cards are stacked along the normal by their thickness plus a gap, at least 0.006, to
 		// avoid z-fighting.
-		float intervalle = Mathf.Max(0.006f, hauteur + 0.002f);
+		float intervalle = Mathf.Max(0.006f, epaisseur + 0.002f);
 		origine += normal * (decalage * intervalle);
 		rotation = Quaternion.AngleAxis(ouverture * Mathf.Rad2Deg, normal) * plan;
 		Vector3 localeCentre = racine.InverseTransformPoint(carte.bounds.center);

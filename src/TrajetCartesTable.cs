@@ -73,7 +73,7 @@ internal static class TrajetCartesTable
         if (cartes.Length == 0)
             yield break;
 
-        Quaternion face = Quaternion.Euler(0f, 0f, 180f);
+        Quaternion face = FaceRetournee;
         Vector3 collecte = arrivee.position;
         // The gathering point is raised to at least 0.85 so the trick clears the cards still on
         // the table.
