@@ -6,7 +6,7 @@ using UnityEngine;
 // Représentation 3D en ligne: cette couche n'anime que des vues confirmées par le serveur.
 internal sealed class RenduMultijoueur
 {
-    private static readonly Quaternion Face = Quaternion.Euler(0, 0, 180);
+    private static readonly Quaternion Face = TrajetCartesTable.FaceRetournee;
     private static readonly int[][] OrdreCouleurs = { new[] { 1, 3, 2, 4 }, new[] { 3, 2, 4, 1 }, new[] { 3, 1, 4, 2 }, new[] { 2, 4, 1, 3 }, new[] { 1, 3, 2, 4 } };
     private readonly MonoBehaviour hote;
     private readonly System.Func<int, bool, bool> survol;
@@ -146,7 +146,7 @@ internal sealed class RenduMultijoueur
         var cibles = new Transform[restant]; var positions = new Vector3[restant];
         for (int i = 0; i < restant; i++)
         {
-            Vector3 depart = Vector3.up * (0.04f + 0.02f * (i + 1));
+            Vector3 depart = Vector3.up * (0.04f + TrajetCartesTable.Epaisseur * (i + 1));
             Fixer(pile[i], arriveeInitiale + depart, Quaternion.identity);
             cibles[i] = Pivot(pile[i]).transform; positions[i] = positionPile + depart;
         }
@@ -193,7 +193,7 @@ internal sealed class RenduMultijoueur
         if (gagnes0.Count + gagnes1.Count == 32)
         {
             int index = 0; var pilePartie = TrajetCartesTable.Centre(arrivees[0], arrivees[2]);
-            foreach (var carte in gagnes0.Concat(gagnes1)) Fixer(carte, pilePartie + Vector3.up * (0.02f * ++index), Quaternion.identity);
+            foreach (var carte in gagnes0.Concat(gagnes1)) Fixer(carte, pilePartie + Vector3.up * (TrajetCartesTable.Epaisseur * ++index), Quaternion.identity);
             paquetRassemble = true;
         }
         // Cards in the current, unfinished trick are placed in front of the seat that played them.
@@ -291,16 +291,16 @@ internal sealed class RenduMultijoueur
     {
         yield return new WaitForSeconds(.55f);
         // Even places are the local team, matching the team rule in Reconstituer.
-        var equipe = place % 2 == 0 ? gagnes0 : gagnes1;
+        var gagnes = place % 2 == 0 ? gagnes0 : gagnes1;
         var cibles = new Transform[pli.Count]; var positions = new Vector3[pli.Count];
-        for (int i = 0; i < pli.Count; i++) { cibles[i] = Pivot(pli[i]).transform; positions[i] = PositionPli(place % 2, equipe.Count + i); }
+        for (int i = 0; i < pli.Count; i++) { cibles[i] = Pivot(pli[i]).transform; positions[i] = PositionPli(place % 2, gagnes.Count + i); }
         if (pli.Count > 0) pli[0].JoueSonRamasseCarte();
         yield return TrajetCartesTable.Ramasser(cibles, arrivees[place], origines[place], place, place % 2, positions);
-        equipe.AddRange(pli); pli.Clear();
+        gagnes.AddRange(pli); pli.Clear();
         if (gagnes0.Count + gagnes1.Count != 32) yield break;
         var total = gagnes0.Concat(gagnes1).ToArray(); var pilePartie = TrajetCartesTable.Centre(arrivees[0], arrivees[2]);
         cibles = new Transform[total.Length]; positions = new Vector3[total.Length];
-        for (int i = 0; i < total.Length; i++) { cibles[i] = Pivot(total[i]).transform; positions[i] = pilePartie + Vector3.up * (.02f * (i + 1)); }
+        for (int i = 0; i < total.Length; i++) { cibles[i] = Pivot(total[i]).transform; positions[i] = pilePartie + Vector3.up * (TrajetCartesTable.Epaisseur * (i + 1)); }
         yield return TrajetCartesTable.Deplacer(cibles, positions, Quaternion.identity, 1.4f);
         paquetRassemble = true;
     }

@@ -109,7 +109,7 @@ public class UI_PublicationScore : MonoBehaviour
             // Success requires both a successful transport and ReponseValide's check of status
             // code and body, so a 200 with an unexpected body still counts as unconfirmed.
             bool réussi = ResultatScoreEnLigne.ReponseValide(request.result
-                == UnityWebRequest.Result.Success, (long)request.responseCode, request.downloadHandler == null ? null : request.downloadHandler.text);
+                == UnityWebRequest.Result.Success, request.responseCode, request.downloadHandler == null ? null : request.downloadHandler.text);
             Resultat.TerminerEnvoi(réussi); requete = null;
             // Cached leaderboard tables are invalidated only after a confirmed publish so the next
             // display fetches the new entry.
