@@ -14,7 +14,7 @@ public static class UI_ChoixIA
         if (jeu == null) return;
 
         UI_PanelNewGame nouveauJeu = panneau.GetComponent<UI_PanelNewGame>();
-        bool partenaireEnLigne = nouveauJeu != null && nouveauJeu.ScoresEnLigneSelectionnes;
+        bool scoresEnLigne = nouveauJeu != null && nouveauJeu.ScoresEnLigneSelectionnes;
         for (int j = 1; j <= 4; j++)
             {
             Transform ligne = panneau.Find("ChoixIA-J" + j);
@@ -22,7 +22,7 @@ public static class UI_ChoixIA
 
             // Only J2 and J4 are locked by the online-scores option; J1 and J3 keep their own
             // choice.
-            bool bloque = partenaireEnLigne && (j == 2 || j == 4);
+            bool bloque = scoresEnLigne && (j == 2 || j == 4);
             Toggle n1 = ligne.Find("Toggle-N1").GetComponent<Toggle>();
             Toggle n2 = ligne.Find("Toggle-N2").GetComponent<Toggle>();
 

@@ -49,7 +49,7 @@ public sealed class UI_OngletsScore:MonoBehaviour{
 		titreSemaine=Texte(vueEnLigne,"TitreSemaine","Les 3 meilleurs de la semaine",220,91,410,32,23);
 		titreAnnee=Texte(vueEnLigne,"TitreAnnee","Le meilleur de l’année",0,-64,840,30,22);
 		foreach(var titre in new[]{titreJour,titreSemaine,titreAnnee})titre.color=new Color(1,.82f,.4f,1);
-		for(int i=0;i<7;i++){bool actuel=i==6;float basse=i<3?-220:220;float y=actuel?-98:53-i%3*35;rangs[i]=Texte(vueEnLigne,"Rang"+i,"",actuel?-405:basse-185,y,40,32,21,TextAnchor.MiddleLeft);noms[i]=Texte(vueEnLigne,"Pseudo"+i,"",actuel?-70:basse-35,y,actuel?570:250,32,21,TextAnchor.MiddleLeft);noms[i].resizeTextForBestFit=false;ecarts[i]=Texte(vueEnLigne,"Ecart"+i,"",actuel?367:basse+147,y,116,32,22,TextAnchor.MiddleRight);ecarts[i].horizontalOverflow=HorizontalWrapMode.Overflow;}
+		for(int i=0;i<7;i++){bool actuel=i==6;float colonne=i<3?-220:220;float y=actuel?-98:53-i%3*35;rangs[i]=Texte(vueEnLigne,"Rang"+i,"",actuel?-405:colonne-185,y,40,32,21,TextAnchor.MiddleLeft);noms[i]=Texte(vueEnLigne,"Pseudo"+i,"",actuel?-70:colonne-35,y,actuel?570:250,32,21,TextAnchor.MiddleLeft);noms[i].resizeTextForBestFit=false;ecarts[i]=Texte(vueEnLigne,"Ecart"+i,"",actuel?367:colonne+147,y,116,32,22,TextAnchor.MiddleRight);ecarts[i].horizontalOverflow=HorizontalWrapMode.Overflow;}
 		statut=Texte(vueEnLigne,"Statut","",0,-128,840,22,16);
 		RectTransform vuePli=Rect(transform,"DernierPli",0,0,880,280);DetailDernierPli=vuePli.gameObject;
 		titrePli=Texte(vuePli,"TitrePli","",0,96,840,32,23);titrePli.color=new Color(1,.82f,.4f,1);
@@ -63,7 +63,7 @@ public sealed class UI_OngletsScore:MonoBehaviour{
 		actualiser=BoutonTexte("ActualiserClassement","Actualiser",0,208,out Text texteActualiser);
 		UI_StyleBelote.PlacerActions(transform,panneau.OriginalScale.x,-213,new[]{"Button-Continue","ActualiserClassement"});
 		RectTransform continuer=(RectTransform)transform.Find("Button-Continue");positionContinuer=continuer.anchoredPosition;
-		Image styleActions=((Button)transform.Find("Button-Continue").GetComponent<Button>()).targetGraphic as Image;((Image)actualiser.targetGraphic).sprite=styleActions.sprite;((Graphic)actualiser.targetGraphic).color=Color.white;
+		Image styleActions=transform.Find("Button-Continue").GetComponent<Button>().targetGraphic as Image;((Image)actualiser.targetGraphic).sprite=styleActions.sprite;actualiser.targetGraphic.color=Color.white;
 		UI_StyleBelote.TailleBouton(actualiser,panneau.OriginalScale.x);actualiser.gameObject.AddComponent<UI_SurvolBouton>();texteActualiser.rectTransform.sizeDelta=new Vector2(200,38);
 		Lecteur=GetComponent<HTMLTableFetcher>();if(Lecteur==null)Lecteur=gameObject.AddComponent<HTMLTableFetcher>();Lecteur.Modifie+=AfficherDonnees;
 		ongletPartie.onClick.AddListener(OuvrirPartie);ongletLigne.onClick.AddListener(OuvrirEnLigne);ongletPli.onClick.AddListener(OuvrirDernierPli);actualiser.onClick.AddListener(()=>Lecteur.Actualiser(true));

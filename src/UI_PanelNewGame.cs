@@ -87,22 +87,21 @@ public class UI_PanelNewGame : MonoBehaviour
         }
     void ActualiseReglesScoresEnLigne()
     {
-        bool combat = ScoresEnLigneSelectionnes;
-        bool verrouill = combat;
+        bool scoresEnLigne = ScoresEnLigneSelectionnes;
         Toggle auto = Case("GroupPartie/Toggle-Automatique");
-        auto.interactable = !verrouill;
+        auto.interactable = !scoresEnLigne;
         // La case désactivée reste noire sur foncé sous Unity.
         foreach (Text texte in auto.GetComponentsInChildren<Text>(true))
-            texte.color = verrouill ? new Color(0.570f, 0.600f, 0.570f, 1f) : Color.white;
+            texte.color = scoresEnLigne ? new Color(0.570f, 0.600f, 0.570f, 1f) : Color.white;
         // With online scores, the mode is forced to normal without notifications, so no listener
         // saves in the middle of the change.
-        if (verrouill)
+        if (scoresEnLigne)
         {
             Case("GroupPartie/Toggle-Normal").SetIsOnWithoutNotify(true);
             Case("GroupPartie/Toggle-Automatique").SetIsOnWithoutNotify(false);
         }
         Transform notice = transform.Find("NoticeScoresEnLigne");
-        if (notice != null) notice.gameObject.SetActive(combat);
+        if (notice != null) notice.gameObject.SetActive(scoresEnLigne);
         UI_ChoixIA.Actualiser(transform);
     }
     void SauvegardeChoix()

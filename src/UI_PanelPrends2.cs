@@ -48,12 +48,12 @@ public class UI_PanelPrends2 : MonoBehaviour {
         texte.rectTransform.sizeDelta = new Vector2(485, 56);
         UI_StyleBelote.NormaliserFenetre(transform, OriginalScale.x);
         // Two-by-two grid: even indices left, odd right; the first two on the top row.
-        for (int haut = 0; haut < couleurs.Length; haut++) {
-            RectTransform bouton = (RectTransform)couleurs[haut].transform;
+        for (int i = 0; i < couleurs.Length; i++) {
+            RectTransform bouton = (RectTransform)couleurs[i].transform;
             bouton.sizeDelta = new Vector2(105f, 105f);
             bouton.anchoredPosition = new Vector2(
-                (haut % 2 == 0 ? -1 : 1) * 108,
-                haut < 2 ? 86 : -48);
+                (i % 2 == 0 ? -1 : 1) * 108,
+                i < 2 ? 86 : -48);
         }
         UI_StyleBelote.PlacerActions(transform, OriginalScale.x, -177f, "Button-Non");
         UI_FenetreAnimee.InitialiserFermee(PanelPrends);

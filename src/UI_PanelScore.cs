@@ -32,7 +32,7 @@ public class UI_PanelScore : MonoBehaviour {
             foreach (Text texte in journal.GetComponentsInChildren<Text>(true)) {
                 // Font size is divided by the total scale so text keeps about 22 units on screen;
                 // for example, a total scale of 1.1 gives 20.
-                texte.fontSize = Mathf.RoundToInt(22f /
+                texte.fontSize = Mathf.RoundToInt(UI_StyleBelote.TailleTexte /
                     (OriginalScale.x * journal.localScale.x));
             }
         }
@@ -52,10 +52,10 @@ public class UI_PanelScore : MonoBehaviour {
     }
 
     static void Ajoute(Text zone, string texte) {
-        string tissu = Compacte(texte);
+        string ajout = Compacte(texte);
         // Input that is only blank adds nothing, not even a line break.
-        if (tissu.Length == 0) return;
-        zone.text = (zone.text.Length == 0 ? "" : zone.text.TrimEnd() + "\n") + tissu;
+        if (ajout.Length == 0) return;
+        zone.text = (zone.text.Length == 0 ? "" : zone.text.TrimEnd() + "\n") + ajout;
         // Reconstruit la mise en page tout de suite : un scroll saisi juste après
         // l'ajout se mesurerait sur l'ancien texte, plus court.
         LayoutRebuilder.ForceRebuildLayoutImmediate(zone.rectTransform);

@@ -30,7 +30,7 @@ public class UI_Pointeur : MonoBehaviour {
         bool clic = false;
         Carte3DObjet carte = null;
         UI_SurvolBouton bouton = null;
-        UI_CaseDoree caseCarnet = null;
+        UI_CaseDoree caseDoree = null;
         if (actif) {
             bool interfaceTouchee = false;
             if (EventSystem.current != null) {
@@ -45,8 +45,8 @@ public class UI_Pointeur : MonoBehaviour {
                     Selectable selection = devant.GetComponentInParent<Selectable>();
                     clic = selection != null && selection.IsActive() && selection.IsInteractable();
                     if (clic) bouton = selection.GetComponent<UI_SurvolBouton>();
-                    // Les cases du carnet ont leur propre survol doré.
-                    if (clic) caseCarnet = selection.GetComponent<UI_CaseDoree>();
+                    // Les cases dorées ont leur propre survol doré.
+                    if (clic) caseDoree = selection.GetComponent<UI_CaseDoree>();
                     // Un texte à détection de survol, sans Selectable, affiche
                     // aussi la main.
                     if (devant.GetComponentInParent<UI_TextMouseHoverDetection>() != null) clic = true;
@@ -70,8 +70,8 @@ public class UI_Pointeur : MonoBehaviour {
         if (this.bouton != null && this.bouton != bouton) this.bouton.Survoler(false);
         this.bouton = bouton;
         if (this.bouton != null) this.bouton.Survoler(true);
-        if (caseSurvolee != null && caseSurvolee != caseCarnet) caseSurvolee.Survoler(false);
-        caseSurvolee = caseCarnet;
+        if (caseSurvolee != null && caseSurvolee != caseDoree) caseSurvolee.Survoler(false);
+        caseSurvolee = caseDoree;
         if (caseSurvolee != null) caseSurvolee.Survoler(true);
         MainAffichee = clic;
         Cursor.SetCursor(clic ? main : null, clic ? pointActif : Vector2.zero, CursorMode.Auto);

@@ -93,18 +93,18 @@ internal sealed class UI_StyleBelote : MonoBehaviour
         var zone = Zone(parent, "Texte", Vector2.zero, Vector2.one);
         zone.offsetMin = new(10f, 5f);
         zone.offsetMax = new(-10f, -5f);
-        var type = zone.gameObject.AddComponent<Text>();
-        type.font = police;
-        type.fontSize = taille;
-        type.text = contenu;
-        type.alignment = TextAnchor.MiddleCenter;
-        type.color = Color.white;
-        type.raycastTarget = false;
-        type.supportRichText = false;
-        type.resizeTextForBestFit = true;
-        type.resizeTextMinSize = 12;
-        type.resizeTextMaxSize = taille;
-        return type;
+        var texte = zone.gameObject.AddComponent<Text>();
+        texte.font = police;
+        texte.fontSize = taille;
+        texte.text = contenu;
+        texte.alignment = TextAnchor.MiddleCenter;
+        texte.color = Color.white;
+        texte.raycastTarget = false;
+        texte.supportRichText = false;
+        texte.resizeTextForBestFit = true;
+        texte.resizeTextMinSize = 12;
+        texte.resizeTextMaxSize = taille;
+        return texte;
     }
 
     internal static RectTransform CadreRetro(Transform parent, string nom, Vector2 min, Vector2 max,
@@ -151,12 +151,12 @@ internal sealed class UI_StyleBelote : MonoBehaviour
         insigne.Find("Fond vert").GetComponent<Image>().color = new(1f, .94f, .78f);
 
         var enseigne = Zone(insigne, "Enseigne", new(.19f, .16f), new(.81f, .84f));
-        var sprite = enseigne.gameObject.AddComponent<Image>();
-        sprite.preserveAspect = true;
-        sprite.raycastTarget = false;
+        var icone = enseigne.gameObject.AddComponent<Image>();
+        icone.preserveAspect = true;
+        icone.raycastTarget = false;
         // The trump badge starts hidden until AfficherAtout finds a suit sprite.
         atout.gameObject.SetActive(false);
-        return sprite;
+        return icone;
     }
 
     internal static void AfficherAtout(Image icone, Text texte, UI_PanelPrends2 choix, int couleur)
@@ -300,10 +300,10 @@ internal sealed class UI_StyleBelote : MonoBehaviour
 
         var texte = bouton.GetComponentInChildren<Text>(true);
         texte.color = actif ? new(1f, .88f, .59f) : new(.87f, .8f, .66f);
-        var taille = bouton.GetComponentInParent<UI_PanelNewGame>()?.OriginalScale.x
+        var echelle = bouton.GetComponentInParent<UI_PanelNewGame>()?.OriginalScale.x
             ?? bouton.GetComponentInParent<UI_PanelScore>()?.OriginalScale.x ?? 1f;
         // Scale is floored at 0.8 so the tab text never exceeds round(22 / 0.8) = 28.
-        texte.fontSize = Mathf.RoundToInt(TailleTexte / Mathf.Max(.8f, taille));
+        texte.fontSize = Mathf.RoundToInt(TailleTexte / Mathf.Max(.8f, echelle));
         texte.resizeTextForBestFit = false;
     }
 
