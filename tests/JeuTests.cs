@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static ClassGameState.PhaseType;
 
-// Issue 3 au travers de la scène de l'exemple d'hôte, sur temps simulé : le joueur clique et tape
+// Démarrage et partie solo au travers de la scène de l'exemple d'hôte, sur temps simulé : le joueur clique et tape
 // ses commandes, le test lit l'écran (Program.Ecran) ou les préférences relues au démarrage suivant.
 public class JeuTests
 {

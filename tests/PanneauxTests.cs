@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4 : options, jeu de cartes, décor, niveaux d'IA, enregistrement et liens, au travers des panneaux
+// Options, jeu de cartes, décor, niveaux d'IA, enregistrement et liens, au travers des panneaux
 // de la scène de l'exemple d'hôte. Le démarrage suivant est une reconstruction avec le même fichier de préférences.
 public class PanneauxTests : IDisposable
 {

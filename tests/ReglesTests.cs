@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Règles de la belote au travers du code du premier commit : cartes jouables, maître du pli,
+// Règles de la belote au travers du code du jeu : cartes jouables, maître du pli,
 // compte d'une donne et réponses des deux niveaux d'IA. Cartes : couleur (c-1)/8+1 (carreau,
 // coeur, pique, trèfle), valeur (c-1)%8+1 (7, 8, 9, 10, V, D, R, As) ; atout carreau partout.
 public class ReglesTests : IDisposable
