@@ -95,7 +95,7 @@ internal sealed class UI_MiseAJourWindows : MonoBehaviour {
         nouvelle.Build >= 0 && nouvelle.Revision < 0 &&
         info.version == nouvelle.ToString(3) && info.octets >= 1024 && info.octets <= 536_870_912 &&
         info.sha256 != null && info.sha256.Length == 64 && Array.TrueForAll(info.sha256.ToCharArray(), Uri.IsHexDigit) &&
-        info.setup == "https://www.talvatec.example/PRG/3DBelote3-" + info.version + "-Setup.exe";
+        info.setup == Hote + "/PRG/3DBelote3-" + info.version + "-Setup.exe";
 
     private void Ouvrir(UI_Interface ui) {
         dialogue = UI_StyleBelote.Zone(transform, "Mise à jour", Vector2.zero, Vector2.one);
