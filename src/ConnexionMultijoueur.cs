@@ -14,6 +14,8 @@ internal sealed class ConnexionMultijoueur : IDisposable
 	private readonly SemaphoreSlim envoi = new SemaphoreSlim(1);
 	private string derniereListe;
 	private bool dispose;
+	// Set once ConnectAsync has returned: the socket may report Open a moment before it accepts a send.
+	private volatile bool etabli;
 
 	/// <summary>
 	/// Returns as soon as the address parses; connection success or failure arrives later as a
@@ -32,7 +34,6 @@ internal sealed class ConnexionMultijoueur : IDisposable
 	{
 		CancellationToken token = arret.Token;
 		string motif = "Connexion fermée";
-		bool etabli = false;
 		try {
 			using (CancellationTokenSource connexion = CancellationTokenSource.CreateLinkedTokenSource(token)) {
 				// Connection attempt is abandoned after 8 seconds, or earlier if the connection is
@@ -92,7 +93,7 @@ internal sealed class ConnexionMultijoueur : IDisposable
 	{
 		// Only one send at a time; a send while another is in flight returns false instead of
 		// waiting.
-		if (dispose || socket.State != WebSocketState.Open || !envoi.Wait(0)) return false;
+		if (dispose || !etabli || socket.State != WebSocketState.Open || !envoi.Wait(0)) return false;
 		EnvoyerAsync(message); return true;
 	}
 

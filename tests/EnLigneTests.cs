@@ -41,7 +41,7 @@ public class EnLigneTests : IDisposable
     static void Ouvrir()
     {
         Program.Executer("message Canvas OuvrirMultijoueur");
-        Assert.True(Attendre(() => Texte(Fenetre + "Statut/Texte") == "Connecté au serveur"));
+        Assert.True(Attendre(() => Texte(Fenetre + "Statut/Texte") == "Connecté au serveur"), Texte(Fenetre + "Statut/Texte"));
     }
 
     // Une table créée, réglée par l'hôte dans Panel-Options (vitesse 3, partenaire N2), démarrée.
