@@ -299,9 +299,7 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        internal static Texture2D image;
-        internal static Vector2 pointChaud;
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { image = texture; pointChaud = hotspot; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public class AsyncOperation
